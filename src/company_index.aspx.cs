@@ -1,0 +1,41 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Data.SqlClient;
+
+public partial class company_index : System.Web.UI.Page
+{
+    /// <summary>
+    /// Serves index.html as the company home page. An empty uid writes nothing, while "-1" or
+    /// domainCn "0" redirects to tishi.htm.
+    /// </summary>
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        string uid;
+        string domainNet;
+        string domainCn;
+        uid = tools.domainToUid(out domainNet, out domainCn);
+        if (uid != "")
+        {
+            if (uid == "-1")
+            {
+                System.Web.HttpContext.Current.Response.Redirect("http://" + HttpContext.Current.Request.ServerVariables["server_name"].ToString()+"/tishi.htm"); 
+                System.Web.HttpContext.Current.Response.End();
+                return;
+            }
+            if (domainCn == "0")
+            {
+                System.Web.HttpContext.Current.Response.Redirect("http://" + HttpContext.Current.Request.ServerVariables["server_name"].ToString()+"/tishi.htm"); 
+                System.Web.HttpContext.Current.Response.End();
+                return;
+            }
+            string Html = template.action(uid,domainNet, "index.html");
+            Response.Write(Html);
+            Response.End();
+        }
+    }
+}

@@ -1,0 +1,238 @@
+using System;
+using System.Configuration;
+using System.Linq;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Data.SqlClient;
+using System.Text.RegularExpressions;
+
+public partial class products : System.Web.UI.Page
+{
+    /// <summary>
+    /// Renders a page of the company's product list (messsort=1) from products.html, with optional
+    /// sort filter "s" and page number "p".
+    /// </summary>
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        string s = Server.UrlEncode(tools.requestDate("s"));
+        string p = tools.requestDate("p");
+        string uid;
+        string domainNet;
+
+        string domainCn;
+        uid = tools.domainToUid(out domainNet, out domainCn);
+
+        if (uid != "")
+        {
+            if (uid == "-1")
+            {
+                System.Web.HttpContext.Current.Response.Redirect("http://" + HttpContext.Current.Request.ServerVariables["server_name"].ToString()+"/tishi.htm"); 
+                System.Web.HttpContext.Current.Response.End();
+                return;
+            }
+            if (domainCn == "0")
+            {
+                System.Web.HttpContext.Current.Response.Redirect("http://" + HttpContext.Current.Request.ServerVariables["server_name"].ToString()+"/tishi.htm"); 
+                System.Web.HttpContext.Current.Response.End();
+                return;
+            }
+            string Html = template.action(uid, domainNet, "products.html");
+
+            string RegexStr;
+            // The list block is a template comment holding ${cProductsList,N}. N sets the page
+            // size, and the comment's inner HTML is repeated once per row.
+            RegexStr = Regex.Match(Html, "<!--[^!]*?\\${cProductsList,\\d+}[^!]*?-->").ToString();
+            if (RegexStr != "")
+            {
+                SqlConnection myConn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
+                myConn.Open();
+                int getTopNum;
+                getTopNum = 0;
+
+                // N is divided into the count below, so a template with N of 0 raises a
+                // divide-by-zero.
+                int.TryParse(Regex.Match(Regex.Match(RegexStr, "{cProductsList,\\d+}").ToString(), "\\d+").ToString(), out getTopNum);
+
+                string GetHtml;
+                GetHtml = RegexStr.Replace("<!--", "").Replace("-->", "").Replace("${cProductsList," + getTopNum.ToString() + "}", "");
+                string uSQL;
+                string strSort;
+                int p1;
+                strSort = tools.requestDate("s");
+                uSQL = " and messsort=1";
+                // A missing sort, or a sort of "0", means all sorts. The literal "0" is still kept
+                // for the paging links and bound as @sort even when the query does not use it.
+                if (strSort != "" && strSort != "0")
+                {
+                    uSQL += " and sort=@sort";
+                }
+                else
+                {
+                    strSort = "0";
+                }
+                p1 = 1;
+
+                // A non-numeric p makes TryParse set p1 to 0, which is then raised to page 1.
+                int.TryParse(tools.requestDate("p"), out p1);
+
+                if (p1 <= 0)
+                {
+                    p1 = 1;
+                }
+                SqlCommand myCmdPages = new SqlCommand("select count(*) from zenravel_commodity where uid=" + uid + uSQL, myConn);
+                myCmdPages.Parameters.AddWithValue("@sort", strSort);
+                int countAll;
+                string getMinNum;
+                countAll = Convert.ToInt32(myCmdPages.ExecuteScalar().ToString());
+                string newsSQl;
+                newsSQl = "";
+                if (p1 == 1)
+                {
+                    newsSQl = "select top " + getTopNum.ToString() + " * from zenravel_commodity where uid=" + uid + uSQL + " order by num desc";
+                }
+                else
+                {
+                    // Keyset paging: take the smallest num among the first (p-1)*N rows ordered by
+                    // num descending, then read the next N rows below it. Example: with N=10 and
+                    // p=3, the min num is taken over the top 20 rows. num values must be unique,
+                    // or rows are skipped.
+                    getMinNum = "0";
+                    int temp_i;
+                    temp_i = (p1 - 1) * getTopNum;
+
+                    myCmdPages = new SqlCommand("select min(num) from zenravel_commodity where id in(select top " + temp_i.ToString() + " id from zenravel_commodity where uid=" + uid + uSQL + " order by num desc)", myConn);
+                    myCmdPages.Parameters.AddWithValue("@sort", strSort);
+                    // If the page is past the end, min() still returns the lowest num, so the page
+                    // comes out empty.
+                    getMinNum = myCmdPages.ExecuteScalar().ToString();
+                    newsSQl = "select top " + getTopNum.ToString() + " * from zenravel_commodity where uid=" + uid + uSQL + " and num<" + getMinNum + " order by num desc";
+                }
+                myCmdPages = new SqlCommand(newsSQl, myConn);
+                myCmdPages.Parameters.AddWithValue("@sort", strSort);
+                SqlDataReader myRead = myCmdPages.ExecuteReader();
+                string ReturnHtml = "";
+                string GetHtmlTem;
+                GetHtmlTem = GetHtml;
+                string PicPath;
+                string RetrunTmpStr;
+                int nn;
+                string ReplaceBackStr;
+                while (myRead.Read())
+                {
+                    // Each row starts from a fresh copy of the block so placeholders replaced for
+                    // one row do not carry into the next.
+                    GetHtml = GetHtmlTem;
+                    // Rows without a picture fall back to the template's nopic.gif.
+                    PicPath = "/company/template/" + domainNet + "/images/nopic.gif";
+
+                    if (myRead["pic_path"].ToString() != "")
+                    {
+                        PicPath = "/" + myRead["pic_path"].ToString();
+                    }
+                    GetHtml = GetHtml.Replace("${pLink}", "/company/show_" + uid + "_" + myRead["id"].ToString() + ".html");
+                    GetHtml = GetHtml.Replace("${pDate}", Convert.ToDateTime(myRead["ms_date"].ToString()).ToString("yyyy-MM-dd"));
+                    GetHtml = GetHtml.Replace("${pSort}", myRead["sort"].ToString());
+                    GetHtml = GetHtml.Replace("${pPic}", PicPath);
+                    GetHtml = GetHtml.Replace("${pPrice}", myRead["price"].ToString());
+
+                    RetrunTmpStr = Regex.Match(GetHtml, "\\$\\{pTitle,[\\d]+\\}").ToString();
+                    if (RetrunTmpStr != "")
+                    {
+                        nn = 0;
+
+                        int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nn);
+
+                        ReplaceBackStr = myRead["title"].ToString();
+                        if (nn != 0)
+                        {
+                            if (ReplaceBackStr.Length > nn)
+                            {
+                                ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
+                                ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
+                            }
+                        }
+                        GetHtml = GetHtml.Replace(RetrunTmpStr, ReplaceBackStr);
+                    }
+
+                    RetrunTmpStr = Regex.Match(GetHtml, "\\$\\{pContent,[\\d]+\\}").ToString();
+                    if (RetrunTmpStr != "")
+                    {
+                        nn = 0;
+                        int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nn);
+                        ReplaceBackStr = myRead["content"].ToString();
+                        if (nn != 0)
+                        {
+                            if (ReplaceBackStr.Length > nn)
+                            {
+                                ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
+                                ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
+                            }
+                        }
+                        GetHtml = GetHtml.Replace(RetrunTmpStr, ReplaceBackStr);
+                    }
+                    ReturnHtml = ReturnHtml + GetHtml;
+                }
+                Html = Html.Replace(RegexStr, ReturnHtml);
+                myRead.Close();
+                int allPageInt;
+                // Ceiling division: 25 items at N=10 gives 2 pages plus a remainder of 5, so 3
+                // pages.
+                allPageInt = countAll / getTopNum;
+                float allPageIntFloat;
+                allPageIntFloat = countAll % getTopNum;
+                if (allPageIntFloat > 0)
+                {
+                    allPageInt = allPageInt + 1;
+                }
+                int pst;
+                int pen;
+                // The window shows up to 12 page links, starting 6 before the current page.
+                // Example: at p=10 it shows 4..15, capped at the last page.
+                if ((p1 - 6) < 1)
+                {
+                    pst = 1;
+                }
+                else
+                {
+                    pst = p1 - 6;
+                }
+                if ((pst + 11) > allPageInt)
+                {
+                    pen = allPageInt;
+                }
+                else
+                {
+                    pen = pst + 11;
+                }
+                string Cpage;
+                Cpage = "<div class=\"pn\">第" + p1 + "/" + allPageInt + "页</div>";
+                // Links keep the sort in the URL form products_{uid}_{sort}_{page}.html, with sort
+                // "0" meaning unfiltered.
+                Cpage = Cpage + "<div class=\"pn\"><a href=\"/company/products_" + uid + "_" + Server.UrlEncode(strSort) + "_1.html\">首页</a></div>";
+                int i1;
+
+                for (i1 = pst; i1 <= pen; i1++)
+                {
+                    if (i1 == p1)
+                    {
+                        Cpage = Cpage + "<div class=\"pn pnc\"><a href=\"/company/products_" + uid + "_" + Server.UrlEncode(strSort) + "_" + i1.ToString() + ".html\">" + i1 + "</a></div>";
+                    }
+                    else
+                    {
+                        Cpage = Cpage + "<div class=\"pn\"><a href=\"/company/products_" + uid + "_" + Server.UrlEncode(strSort) + "_" + i1.ToString() + ".html\">" + i1 + "</a></div>";
+                    }
+                }
+                Cpage = Cpage + "<div class=\"pn\"><a href=\"/company/products_" + uid + "_" + Server.UrlEncode(strSort) + "_" + allPageInt.ToString() + ".html\">尾页</a></div>";
+                Html = Html.Replace("${cPage}", Cpage);
+                myConn.Close();
+                myConn.Dispose();
+            }
+            Response.Write(Html);
+            Response.End();
+        }
+    }
+}

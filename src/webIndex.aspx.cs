@@ -1,0 +1,74 @@
+using System;
+using System.Configuration;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using System.Data.SqlClient;
+
+public partial class user_webIndex : System.Web.UI.Page
+{
+    public int pageCount = 0;
+    public int pageSize = 12;
+    public string sWebName = "", messStr = "", uid = "", user_name = "";
+    public string linkStr = "";
+    public string domainListStr = "";
+    public string linkTableStr = "";
+    public string domainDate = "";
+
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        string jumpUrl = "/login/?jump=" + Server.UrlEncode("/user/webIndex.aspx");
+        if (!tools.valiUser())
+        {
+            Response.Redirect(jumpUrl);
+            Response.End();
+        }
+        else {
+
+            uid = tools.valiString(Request.Cookies["qth8User"]["id"].ToString());
+            if (!tools.valiVip(uid))
+            {
+                Response.Redirect("vip.aspx");
+                Response.End();
+            }
+            webinfo infoArray = new webinfo();
+            sWebName = infoArray.name;
+            SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["connStr"].ToString());
+            SqlCommand myCmd = new SqlCommand("select id,zenravel_web_index from zenravel_user_list where id=@id", conn);
+            myCmd.Parameters.AddWithValue("@id", uid);
+            conn.Open();
+            SqlDataReader myReader = myCmd.ExecuteReader();
+            if (myReader.Read())
+            {
+                linkStr = myReader["zenravel_web_index"].ToString();
+            }
+
+            if (linkStr != "")
+            {
+                string[] myArray = linkStr.Split(',');
+                for (int i = 0; i < myArray.Length; i++)
+                {
+                    string[] sArray = myArray[i].Split('|');
+                    string com = "";
+                    string d = "";
+                    if (sArray.Length > 1)
+                    {
+                        com = HttpUtility.HtmlEncode(sArray[0].ToString());
+                        d = HttpUtility.HtmlEncode(sArray[1].ToString());
+                        linkTableStr += "<tr><td>" + com + "</td><td><a href=\"" + d + "\" target=\"_blank\">" + d + "</a></td><td><a href=\"action.aspx?s=indexUp&id=" + i + "\" title=\"上移\"><img src=\"images/up.gif\" border=\"0\" /></a>&nbsp;<a href=\"action.aspx?s=indexDown&id=" + i + "\" title=\"下移\"><img src=\"images/down.gif\" border=\"0\" /></a></td><td><a href=\"action.aspx?s=delIndex&id=" + i + "\">删除</a></td></tr>";
+                    }
+                }
+            }
+             myReader.Close();
+           
+            myCmd.Dispose(); 
+            conn.Close();
+            conn.Dispose();
+
+         
+        }
+    }
+}
