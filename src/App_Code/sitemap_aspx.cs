@@ -81,15 +81,15 @@ public partial class Sitemap : System.Web.UI.Page
         da.Fill(ds, "sort");
         for (int i = 0; i < ds.Tables["sort"].Rows.Count; i++)
         {
-            // Business links pass the category id in the s1 query parameter and leave ct empty.
-            sitemap.InnerHtml += "<h3><a href=\"http://www." + sWebDomain + "/biz/?s1=" + ds.Tables["sort"].Rows[i]["id"].ToString() + "&ct=\" target=\"_blank\">" + sWebCity + ds.Tables["sort"].Rows[i]["sortname"].ToString() + "商家信息</a></h3>";
+            // Business links pass the category id in the s query parameter and leave a empty.
+            sitemap.InnerHtml += "<h3><a href=\"http://www." + sWebDomain + "/biz/?s=" + ds.Tables["sort"].Rows[i]["id"].ToString() + "&a=\" target=\"_blank\">" + sWebCity + ds.Tables["sort"].Rows[i]["sortname"].ToString() + "商家信息</a></h3>";
             da.SelectCommand = new SqlCommand("select * from zenravel_bizsort where sortid=@sortid order by sortorder desc", conn);
             da.SelectCommand.Parameters.AddWithValue("@sortid", ds.Tables["sort"].Rows[i]["id"]);
             da.Fill(ds, "sortTemp");
             sitemap.InnerHtml += "<ul>";
             for (int k = 0; k < ds.Tables["sortTemp"].Rows.Count; k++)
             {
-                sitemap.InnerHtml += "\r\n<li><a href=\"http://www." + sWebDomain + "/biz/?s1=" + ds.Tables["sortTemp"].Rows[k]["id"].ToString() + "&ct=\" target=\"_blank\">" + sWebCity + ds.Tables["sortTemp"].Rows[k]["sortname"].ToString() + "商家信息</a></li>";
+                sitemap.InnerHtml += "\r\n<li><a href=\"http://www." + sWebDomain + "/biz/?s=" + ds.Tables["sortTemp"].Rows[k]["id"].ToString() + "&a=\" target=\"_blank\">" + sWebCity + ds.Tables["sortTemp"].Rows[k]["sortname"].ToString() + "商家信息</a></li>";
             }
             ds.Tables["sortTemp"].Clear();
             sitemap.InnerHtml += "<div class=\"clear\"></div></ul>";

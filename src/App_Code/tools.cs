@@ -265,7 +265,7 @@ public class tools
             }
             else
             {
-                com = new SqlCommand("update zenravel_user_list set zenravel_today_Point=todayPoint+1,point=point+1 where id=@id", con);
+                com = new SqlCommand("update zenravel_user_list set zenravel_today_Point=zenravel_today_Point+1,point=point+1 where id=@id", con);
             }
             com.Parameters.AddWithValue("@id", id);
             com.ExecuteNonQuery();

@@ -262,7 +262,7 @@ public partial class wap_index : System.Web.UI.Page
                         if (myreader["qq"].ToString() != "") sQQ = "QQ：" + myreader["qq"].ToString();
                     }
                 }
-                allMessStr += "<li><a href=\"/wap/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + strTitle + "</a><span>" + timgSrc + "</span><div class=\"c\">" + teltemp + sPhone + sQQ + "&nbsp;(" + myreader["sortname"].ToString() + "/" + myreader["sortname1"].ToString() + "" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM-dd") + ")</div></li>\n";
+                allMessStr += "<li><a href=\"/wap/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + strTitle + "</a><span>" + timgSrc + "</span><div class=\"c\">" + teltemp + sPhone + sQQ + "&nbsp;(" + myreader["sortname"].ToString() + "/" + myreader["sortname1"].ToString() + "/" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM-dd") + ")</div></li>\n";
             }
             myreader.Close();
         }
