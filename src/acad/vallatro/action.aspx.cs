@@ -391,13 +391,13 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
                 for (int i = 0; i < fileInfo.Length; i++)
                 {
                     fileName = fileInfo[i].Name;
-                    strSql = "select top 1 tai_pic,tai_top_pic,tai_bg_pic,pic_path,pic_path1,pic_path2,pic_path3 from tai_user_list left join mess on tai_user_list.id=mess.uid where tai_pic like @name or tai_top_pic like @name or tai_bg_pic like @name or pic_path like @name or pic_path1 like @name or pic_path2 like @name or pic_path3 like @name ";
+                    strSql = "select top 1 zenravel_pic,zenravel_top_pic,zenravel_bg_pic,pic_path,pic_path1,pic_path2,pic_path3 from zenravel_user_list left join zenravel_commodity on zenravel_user_list.id=zenravel_commodity.uid where zenravel_pic like @name or zenravel_top_pic like @name or zenravel_bg_pic like @name or pic_path like @name or pic_path1 like @name or pic_path2 like @name or pic_path3 like @name ";
                     SqlCommand myCommand = new SqlCommand(strSql, conn);
                     addParam(myCommand, "@name", "%" + fileName + "%");
                     SqlDataReader dr = myCommand.ExecuteReader();
                     if (!dr.Read())
                     {
-                        fileInfo[i].CreationTime = new DateTime(1988, 1, 1);
+                        fileInfo[i].LastWriteTime = new DateTime(1988, 1, 1);
                     }
                     dr.Close();
                 }
@@ -422,7 +422,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
                 fileInfo = dirInfo.GetFiles();
                 for (int i = 0; i < fileInfo.Length; i++)
                 {
-                    if (fileInfo[i].CreationTime < new DateTime(1988, 1, 2))
+                    if (fileInfo[i].LastWriteTime < new DateTime(1988, 1, 2))
                     {
                         Response.Write("已成功删除“" + fileInfo[i].Name + "”");
                         fileInfo[i].Delete();
@@ -477,7 +477,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
                 //更新城市分类信息
                 for (int i = 0; i < myDataSet.Tables["mainSort"].Rows.Count; i++)
                 {
-                    sortStr += "<div><a href=\"/biz/?s1=" + myDataSet.Tables["mainSort"].Rows[i]["id"] + "&.html\">" + myDataSet.Tables["mainSort"].Rows[i]["sortname"] + "</a></div>\r\n";
+                    sortStr += "<div><a href=\"/biz/s" + myDataSet.Tables["mainSort"].Rows[i]["id"] + "_a0_p1.html\">" + myDataSet.Tables["mainSort"].Rows[i]["sortname"] + "</a></div>\r\n";
                     sql = "select * from zenravel_bizsort where sortid=@sortid order by sortorder desc";
                     myAdapter.SelectCommand = new SqlCommand(sql, conn);
                     addParam(myAdapter.SelectCommand, "@sortid", myDataSet.Tables["mainSort"].Rows[i]["id"].ToString());
@@ -488,7 +488,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
                         SqlCommand myComm = new SqlCommand("select count(id) from zenravel_user_list where zenravel_sort_1=@sort1", conn);
                         addParam(myComm, "@sort1", myDataSet.Tables["tempSortMess"].Rows[j]["id"].ToString());
                         myCount = Convert.ToInt16(myComm.ExecuteScalar());
-                        sortStr += "<li><a href=\"/biz/?s1=" + myDataSet.Tables["mainSort"].Rows[i]["id"] + "&s2=" + myDataSet.Tables["tempSortMess"].Rows[j]["id"] + "&.html\">" + myDataSet.Tables["tempSortMess"].Rows[j]["sortname"] + "</a><span>(" + myCount + ")</span></li>\r\n";
+                        sortStr += "<li><a href=\"/biz/s" + myDataSet.Tables["tempSortMess"].Rows[j]["id"] + "_a0_p1.html\">" + myDataSet.Tables["tempSortMess"].Rows[j]["sortname"] + "</a><span>(" + myCount + ")</span></li>\r\n";
                     }
                     sortStr += "</ul>\r\n";
                     myDataSet.Tables["tempSortMess"].Clear();
