@@ -47,7 +47,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
                 string keysword = tools.requestForm("keysword").Replace("，", ",");
                 content = tools.textToHtml(tools.requestForm("about", 1));
                 conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
-                update = "update zenravel_user_list set zenravel_pic=@pic,zenravel_sort=@sort,zenravel_sort_1=@sort_1,zenravel_address=@address,zenravel_city=@city,zenravel_name=@name,zenravel_qq=@qq,zenravel_phone=@phone,zenravel_tel=@tel,zenravel_address_1=@address_1,zenravel_about=@about,zenravel_businesshours=@businesshours where id=@uid";
+                update = "update zenravel_user_list set zenravel_pic=@pic,zenravel_sort=@sort,zenravel_sort_1=@sort_1,zenravel_address=@address,zenravel_city=@city,zenravel_name=@name,zenravel_qq=@qq,zenravel_phone=@phone,zenravel_tel=@tel,zenravel_faxes=@faxes,zenravel_keysword=@keysword,zenravel_address_1=@address_1,zenravel_about=@about,zenravel_businesshours=@businesshours where id=@uid";
                 cmd = new SqlCommand(update, conn);
                 cmd.Parameters.AddWithValue("@pic", pic);
                 cmd.Parameters.AddWithValue("@sort", sort);
@@ -58,6 +58,8 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
                 cmd.Parameters.AddWithValue("@qq", qq);
                 cmd.Parameters.AddWithValue("@phone", phone);
                 cmd.Parameters.AddWithValue("@tel", tel);
+                cmd.Parameters.AddWithValue("@faxes", faxes);
+                cmd.Parameters.AddWithValue("@keysword", keysword);
                 cmd.Parameters.AddWithValue("@address_1", address_1);
                 cmd.Parameters.AddWithValue("@about", content);
                 cmd.Parameters.AddWithValue("@businesshours", businesshours);
