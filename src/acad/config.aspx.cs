@@ -188,15 +188,14 @@ public partial class admin_config : System.Web.UI.Page
         // the converted form.
         string aboutval = tools.textToHtml(this.about.Value);
 
-        // Contact and stat fields go through tools.valiSqlStr before binding, while name, title,
-        // keywords and the sitesay fields are bound as typed.
-        string tevVal = tools.valiSqlStr(tel.Value);
-        string qqVal = tools.valiSqlStr(qq.Value);
-        string ipcVal = tools.valiSqlStr(ipc.Value);
-        string statVal = tools.valiSqlStr(stat.Value);
+        // Contact and stat fields are trimmed and bound as parameters, which need no quote escaping.
+        string tevVal = tel.Value.Trim();
+        string qqVal = qq.Value.Trim();
+        string ipcVal = ipc.Value.Trim();
+        string statVal = stat.Value.Trim();
 
-        string addressVal = tools.valiSqlStr(address.Value);
-        string emailVal = tools.valiSqlStr(email.Value);
+        string addressVal = address.Value.Trim();
+        string emailVal = email.Value.Trim();
 
         string sConn = ConfigurationManager.ConnectionStrings["connStr"].ToString();
 

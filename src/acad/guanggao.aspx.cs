@@ -47,26 +47,26 @@ public partial class admin_guanggao : System.Web.UI.Page
     }
 
     /// <summary>
-    /// Saves all nine slots at once. Each value is passed through tools.valiSqlStr, then bound as a
+    /// Saves all nine slots at once. Each value is trimmed, then bound as a
     /// parameter. The update has no where clause, so it sets every row of the table.
     /// </summary>
     protected void btPost_ServerClick(object sender, EventArgs e)
     {
 
-        string ad1val = tools.valiSqlStr(ad1.Value);
-        string ad2val = tools.valiSqlStr(ad2.Value);
-        string ad3val = tools.valiSqlStr(ad3.Value);
-        string ad4val = tools.valiSqlStr(ad4.Value);
-        string ad5val = tools.valiSqlStr(ad5.Value);
-        string ad6val = tools.valiSqlStr(ad6.Value);
-        string ad7val = tools.valiSqlStr(ad7.Value);
-        string ad8val = tools.valiSqlStr(ad8.Value);
-        string ad9val = tools.valiSqlStr(ad9.Value);
+        string ad1val = ad1.Value.Trim();
+        string ad2val = ad2.Value.Trim();
+        string ad3val = ad3.Value.Trim();
+        string ad4val = ad4.Value.Trim();
+        string ad5val = ad5.Value.Trim();
+        string ad6val = ad6.Value.Trim();
+        string ad7val = ad7.Value.Trim();
+        string ad8val = ad8.Value.Trim();
+        string ad9val = ad9.Value.Trim();
 
         string sConn = ConfigurationManager.ConnectionStrings["connStr"].ToString();
 
         SqlConnection conn = new SqlConnection(sConn);
-        // A slot left blank is saved as whatever tools.valiSqlStr returns for empty input. No slot
+        // A slot left blank is saved as an empty string. No slot
         // is skipped.
         SqlCommand cmd = new SqlCommand("update zenravel_webconfig set qth8ad1=@ad1,qth8ad2=@ad2,qth8ad3=@ad3,qth8ad4=@ad4,qth8ad5=@ad5,qth8ad6=@ad6,qth8ad7=@ad7,qth8ad8=@ad8,qth8ad9=@ad9", conn);
         cmd.Parameters.AddWithValue("@ad1", ad1val ?? "");

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="action.aspx.cs" Inherits="acad_action" %>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="admin_edit_QTH8Uploada9" %>
