@@ -169,9 +169,9 @@ using System.Data;
                     string t2 = dr["zenravel_about"].ToString();
                     if (t1 != 0)
                     {
+                        t2 = tools.htmlToText(t2);
                         if (t2.Length > t1)
                         {
-                            t2 = tools.htmlToText(t2);
                             t2 = t2.Substring(0, t1);
                         }
                     }
@@ -345,9 +345,9 @@ using System.Data;
                         string t2 = dr["title"].ToString();
                         if (t1 != 0)
                         {
+                            t2 = tools.htmlToText(t2);
                             if (t2.Length > t1)
                             {
-                                t2 = tools.htmlToText(t2);
                                 t2 = t2.Substring(0, t1);
                             }
                         }
@@ -364,9 +364,9 @@ using System.Data;
                         string t2 = dr["content"].ToString();
                         if (t1 != 0)
                         {
+                            t2 = tools.htmlToText(t2);
                             if (t2.Length > t1)
                             {
-                                t2 = tools.htmlToText(t2);
                                 t2 = t2.Substring(0, t1);
                             }
                         }
@@ -415,9 +415,9 @@ using System.Data;
                         string t2 = dr["title"].ToString();
                         if (t1 != 0)
                         {
+                            t2 = tools.htmlToText(t2);
                             if (t2.Length > t1)
                             {
-                                t2 = tools.htmlToText(t2);
                                 t2 = t2.Substring(0, t1);
                             }
                         }
@@ -434,9 +434,9 @@ using System.Data;
                         string t2 = dr["content"].ToString();
                         if (t1 != 0)
                         {
+                            t2 = tools.htmlToText(t2);
                             if (t2.Length > t1)
                             {
-                                t2 = tools.htmlToText(t2);
                                 t2 = t2.Substring(0, t1);
                             }
                         }
@@ -485,9 +485,9 @@ using System.Data;
                         string t2 = dr["title"].ToString();
                         if (t1 != 0)
                         {
+                            t2 = tools.htmlToText(t2);
                             if (t2.Length > t1)
                             {
-                                t2 = tools.htmlToText(t2);
                                 t2 = t2.Substring(0, t1);
                             }
                         }
@@ -504,9 +504,9 @@ using System.Data;
                         string t2 = dr["content"].ToString();
                         if (t1 != 0)
                         {
+                            t2 = tools.htmlToText(t2);
                             if (t2.Length > t1)
                             {
-                                t2 = tools.htmlToText(t2);
                                 t2 = t2.Substring(0, t1);
                             }
                         }

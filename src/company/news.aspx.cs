@@ -152,9 +152,9 @@ public partial class news : System.Web.UI.Page
                         ReplaceBackStr = myRead["title"].ToString();
                         if (nn != 0)
                         {
+                            ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                             if (ReplaceBackStr.Length > nn)
                             {
-                                ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                                 ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
                             }
                         }
@@ -175,9 +175,9 @@ public partial class news : System.Web.UI.Page
                         ReplaceBackStr = myRead["content"].ToString();
                         if (nn != 0)
                         {
+                            ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                             if (ReplaceBackStr.Length > nn)
                             {
-                                ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                                 ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
                             }
                         }

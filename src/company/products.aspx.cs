@@ -149,9 +149,9 @@ public partial class products : System.Web.UI.Page
                         ReplaceBackStr = myRead["title"].ToString();
                         if (nn != 0)
                         {
+                            ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                             if (ReplaceBackStr.Length > nn)
                             {
-                                ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                                 ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
                             }
                         }
@@ -166,9 +166,9 @@ public partial class products : System.Web.UI.Page
                         ReplaceBackStr = myRead["content"].ToString();
                         if (nn != 0)
                         {
+                            ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                             if (ReplaceBackStr.Length > nn)
                             {
-                                ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                                 ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
                             }
                         }

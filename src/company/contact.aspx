@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="contact.aspx.cs" Inherits="company_contact" %>
