@@ -3,7 +3,7 @@
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 need=""
-for p in mono-complete mono-fastcgi-server4 nginx-light libgdiplus libsqlite3-0; do
+for p in mono-complete mono-fastcgi-server4 nginx-light libgdiplus fonts-dejavu-core libsqlite3-0; do
     dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then

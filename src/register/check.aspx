@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="check.aspx.cs" Inherits="register_check" %><%=sPs%>

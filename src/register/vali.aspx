@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="vali.aspx.cs" Inherits="register_vali" %>
