@@ -1,4 +1,3 @@
-using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -9,12 +8,6 @@ public class MemberTests
     readonly SiteFixture site;
     public MemberTests(SiteFixture site) { this.site = site; }
 
-    static string Md5(string s, int n)
-    {
-        string h = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(s))).ToLower();
-        return n == 16 ? h.Substring(8, 16) : h;
-    }
-
     Dictionary<string, string> RegForm(string name, string pass1 = "pw123456", string code = "") => new()
     {
         ["qth8UserName"] = name, ["qth8PassWord"] = "pw123456", ["qth8PassWord1"] = pass1,
@@ -24,7 +17,7 @@ public class MemberTests
     string NewMember(string name)
     {
         site.Exec("insert into zenravel_user_list (zenravel_user_name, zenravel_pass_word, zenravel_email) values (@n, @p, 'm@example.com')",
-            ("@n", name), ("@p", Md5("secret1", 16)));
+            ("@n", name), ("@p", SiteFixture.Md5("secret1", 16)));
         return site.Scalar("select id from zenravel_user_list where zenravel_user_name=@n", ("@n", name)).ToString();
     }
 
@@ -40,7 +33,7 @@ public class MemberTests
             Assert.StartsWith("/register/reg_ok.aspx?username=regok_1", r.Location);
             string id = site.Scalar("select id from zenravel_user_list where zenravel_user_name='regok_1'").ToString();
             Assert.Contains("id=" + id, b.Cookie("qth8User"));
-            Assert.Contains("key=" + Md5(Md5("pw123456", 16), 32), b.Cookie("qth8User"));
+            Assert.Contains("key=" + SiteFixture.Md5(SiteFixture.Md5("pw123456", 16), 32), b.Cookie("qth8User"));
             Assert.Contains("regok_1", (await b.Get(r.Location)).Body);
             // a taken name and unequal passwords are refused, the typed name kept
             foreach (var form in new[] { RegForm("regok_1"), RegForm("regok_2", pass1: "other") })
@@ -83,7 +76,7 @@ public class MemberTests
         Assert.Equal(302, r.Status);
         Assert.Equal("/user/review.aspx", r.Location);
         Assert.Contains("id=" + id, b.Cookie("qth8User"));
-        Assert.Contains("key=" + Md5(Md5("secret1", 16), 32), b.Cookie("qth8User"));
+        Assert.Contains("key=" + SiteFixture.Md5(SiteFixture.Md5("secret1", 16), 32), b.Cookie("qth8User"));
         r = await b.Get("/user/action.aspx?s=quit", referer: "/user/");
         Assert.Contains("退出成功", r.Body);
         Assert.Null(b.Cookie("qth8User"));

@@ -37,6 +37,13 @@ public class SiteFixture : IDisposable
 
     public Browser Browser() => new Browser();
 
+    // tools.md5: the lower-case MD5 hex of a text, or its 16 middle characters.
+    public static string Md5(string text, int length)
+    {
+        string hash = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(text))).ToLower();
+        return length == 16 ? hash.Substring(8, 16) : hash;
+    }
+
     public int Exec(string sql, params (string, object)[] args)
     {
         using var con = new SqlConnection(ConnStr);

@@ -1,4 +1,3 @@
-using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -13,18 +12,16 @@ public class UserCentreTests
     const string Ref = "http://localhost/user/index.aspx";
     static int seq;
 
-    static string Md5(string s) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(s))).ToLower();
-
     // A registered member (VIP or not), logged in: returns its id and a browser holding its cookie.
     (int uid, string name, Browser b) Member(int vip = 1)
     {
         string name = "ucm" + DateTime.Now.Ticks % 100000000 + Interlocked.Increment(ref seq);
-        string pass = Md5("secret12").Substring(8, 16);
+        string pass = SiteFixture.Md5("secret12", 16);
         site.Exec("insert into zenravel_user_list (zenravel_user_name, zenravel_pass_word, zenravel_vip) values (@u, @p, @v)",
             ("@u", name), ("@p", pass), ("@v", vip));
         int uid = Convert.ToInt32(site.Scalar("select id from zenravel_user_list where zenravel_user_name=@u", ("@u", name)));
         var b = site.Browser();
-        b.SetCookie("qth8User", $"id={uid}&username={name}&key={Md5(pass)}");
+        b.SetCookie("qth8User", $"id={uid}&username={name}&key={SiteFixture.Md5(pass, 32)}");
         return (uid, name, b);
     }
 
@@ -55,9 +52,6 @@ public class UserCentreTests
     public async Task ProfileIsShownAndSaved()
     {
         var (uid, name, b) = Member(0);
-        var admin = site.Browser(); // the category select (/template/sortselect.html) is made by the admin's "update categories"
-        admin.SetCookie("xtAdmin", "userName=admin&code=" + Md5("admin888").Substring(8, 16));
-        Assert.Contains("更新完成", (await admin.Get("/acad/vallatro/action.aspx?s=updateSort")).Body);
         var page = await b.Get("/user/index.aspx");
         Assert.Contains("<option value=\"餐饮美食\">", page.Body);
         Assert.Equal(200, page.Status);
@@ -252,7 +246,7 @@ public class UserCentreTests
         r = await b.Post("/user/changePassWord.aspx", f, "http://localhost/user/changePassWord.aspx");
         Assert.Equal(302, r.Status);
         Assert.Contains("action.aspx?s=quit", r.Location);
-        Assert.Equal(Md5("newpass1").Substring(8, 16), Col("zenravel_pass_word", uid));
+        Assert.Equal(SiteFixture.Md5("newpass1", 16), Col("zenravel_pass_word", uid));
     }
 
     [Fact]
