@@ -19,6 +19,7 @@
 
     void Application_BeginRequest(object sender, EventArgs e)
     {
+        Response.Charset = "utf-8";
         string raw = Request.RawUrl, path = raw, query = "";
         int q = raw.IndexOf('?');
         if (q >= 0) { path = raw.Substring(0, q); query = raw.Substring(q + 1); }

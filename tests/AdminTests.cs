@@ -113,13 +113,17 @@ public class AdminTests
         Assert.True(File.Exists(site.Root + url));
         var page = (await b.Get("/acad/edit.aspx?id=" + id)).Body;
         Assert.Contains("changesort('房屋租售,二手房')", page);
+        Assert.Contains("value = r.url.replace(/^\\//, \"\");", page); // the upload script stores the path without its leading slash
         var f = Form(page, "btEdit");
         f["btEdit"] = "x"; f["power"] = "rbPowerTrue"; f["top"] = "rbTopTrue2"; f["tbTitle"] = "AdminEdited";
-        f["tbSort"] = "房屋租售,二手房"; f["tbAddress"] = "城西区"; f["tbPic"] = url; f["tbTpoint"] = "5"; f["tbPrice"] = "12";
+        f["tbSort"] = "房屋租售,二手房"; f["tbAddress"] = "城西区"; f["tbPic"] = url.Substring(1); f["tbTpoint"] = "5"; f["tbPrice"] = "12";
         Assert.Contains("修改成功", (await b.Post("/acad/edit.aspx?id=" + id, f)).Body);
         Assert.Equal(true, site.Scalar("select power from zenravel_mess where id=" + id));
-        Assert.Equal("2|1|4|2|5|" + url, string.Join("|", new[] { "topstate", "sort", "sort1", "address", "tpoint", "pic" }.Select(c => site.Scalar($"select {c} from zenravel_mess where id={id}"))));
+        Assert.Equal("2|1|4|2|5|" + url.Substring(1), string.Join("|", new[] { "topstate", "sort", "sort1", "address", "tpoint", "pic" }.Select(c => site.Scalar($"select {c} from zenravel_mess where id={id}"))));
         Assert.Contains("value=\"AdminEdited\"", (await b.Get("/acad/edit.aspx?id=" + id)).Body);
+        var visitor = site.Browser();
+        visitor.SetCookie("displaytype", "1");
+        Assert.Contains($"<img src=\"{url}\" alt=\"AdminEdited\"", (await visitor.Get("/s4_a0_m0_p1.html")).Body);
     }
 
     [Fact]
@@ -139,7 +143,9 @@ public class AdminTests
         Assert.Equal("0|x", Id($"select topstate from zenravel_mess where id={id}") + "|" + site.Scalar($"select content from zenravel_mess where id={id}"));
         await Mess("0", (id + 2).ToString());
         Assert.Equal(0, Id("select count(*) from zenravel_review where content='AdminBulkReview'") + Id($"select count(*) from zenravel_mess where id={id + 2}"));
-        Assert.Contains("条过期的置顶信息已取消置顶", (await b.Get("/acad/action.aspx?s=delTopMess")).Body);
+        var notice = await b.Get("/acad/action.aspx?s=delTopMess");
+        Assert.Contains("条过期的置顶信息已取消置顶", notice.Body);
+        Assert.Equal("text/html; charset=utf-8", notice.ContentType);
         Assert.Equal("0|y", Id("select topstate from zenravel_mess where title='AdminExpired'") + "|" + site.Scalar("select content from zenravel_mess where title='AdminExpired'"));
     }
 

@@ -168,11 +168,12 @@ public class PublicTests
     public async Task DeleteInfoNeedsItsPassword()
     {
         string hash = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes("secret"))).ToLower().Substring(8, 16);
-        int id = Info("DelInfo", ("adminpassword", hash));
+        int id = Info("DelInfo", ("adminpassword", hash), ("content", "两室一厅&nbsp;近地铁"));
         var b = site.Browser();
         var url = $"/delinfo/index.aspx?id={id}";
         var r = await b.Get(url);
         Assert.Contains("DelInfo", r.Body);
+        Assert.Contains("<p>两室一厅&nbsp;近地铁</p>", r.Body);
         Assert.Contains("请输入密码！", r.Body);
         Assert.Contains("密码错误", (await b.Post(url, new() { ["pass"] = "wrong" })).Body);
         Assert.Contains("信息删除成功！", (await b.Post(url, new() { ["pass"] = "secret" })).Body);

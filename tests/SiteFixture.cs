@@ -76,7 +76,7 @@ public class SiteFixture : IDisposable
 [CollectionDefinition("site")]
 public class SiteCollection : ICollectionFixture<SiteFixture> { }
 
-public record Reply(int Status, string Location, string Body);
+public record Reply(int Status, string Location, string Body, string ContentType = null);
 
 // A browser: its own cookies, no automatic redirects, an optional Referer.
 public class Browser
@@ -113,6 +113,6 @@ public class Browser
         var bytes = await response.Content.ReadAsByteArrayAsync();
         var charset = response.Content.Headers.ContentType?.CharSet;
         var body = Encoding.GetEncoding(string.IsNullOrEmpty(charset) ? "utf-8" : charset).GetString(bytes);
-        return new Reply((int)response.StatusCode, response.Headers.Location?.OriginalString, body);
+        return new Reply((int)response.StatusCode, response.Headers.Location?.OriginalString, body, response.Content.Headers.ContentType?.ToString());
     }
 }

@@ -57,8 +57,9 @@ public class UserCentreTests
         Assert.Equal(200, page.Status);
         Assert.Contains($"用户：{name}", page.Body);
         Assert.Contains("请完善资料", page.Body);
-        var r = await Act(b, "usermess", new() { ["name"] = "Acme Foods", ["sort"] = "餐饮美食", ["sort_1"] = "快餐", ["address"] = "2", ["city"] = "West",
-            ["qq"] = "12345", ["phone"] = "555-1", ["tel"] = "555-2", ["faxes"] = "555-3", ["keysword"] = "noodles，rice", ["address_1"] = "1 Road", ["businesshours"] = "9-5", ["about"] = "Hello\r\nthere", ["pic"] = "" });
+        var form = new Dictionary<string, string> { ["name"] = "Acme Foods", ["sort"] = "餐饮美食", ["sort_1"] = "快餐", ["address"] = "2", ["city"] = "West",
+            ["qq"] = "12345", ["phone"] = "555-1", ["tel"] = "555-2", ["faxes"] = "555-3", ["keysword"] = "noodles，rice", ["address_1"] = "1 Road", ["businesshours"] = "9-5", ["about"] = "Hello\r\nthere", ["pic"] = "" };
+        var r = await Act(b, "usermess", form);
         Assert.Contains("修改成功", r.Body);
         Assert.Contains("/user/index.aspx", r.Body);
         Assert.Equal("Acme Foods", Col("zenravel_name", uid));
@@ -69,6 +70,13 @@ public class UserCentreTests
         Assert.Contains("当前：餐饮美食 快餐", page.Body);
         Assert.Contains("Hello\r\nthere</textarea>", page.Body);
         Assert.Contains("等待审核中", page.Body);
+        Assert.Contains("<tr><td>手机</td><td><input type=\"text\" name=\"phone\"", page.Body);
+        // saved again with only the phone changed: the selects start at the stored category, as the page's script sets them
+        form["sort"] = Regex.Match(page.Body, "f\\.sort\\.value=\"([^\"]*)\"").Groups[1].Value;
+        form["sort_1"] = Regex.Match(page.Body, "f\\.sort_1\\.value=\"([^\"]*)\"").Groups[1].Value;
+        form["phone"] = "555-9";
+        await Act(b, "usermess", form);
+        Assert.Contains("当前：餐饮美食 快餐", (await b.Get("/user/index.aspx")).Body);
     }
 
     [Fact]

@@ -12,7 +12,7 @@ function upDone(fr) {
     if (!t) return;
     var r = JSON.parse(t);
     if (r.error == 0) {
-        document.getElementById("tbPic").value = r.url;
+        document.getElementById("tbPic").value = r.url.replace(/^\//, "");
         document.getElementById("picView").src = r.url;
     } else {
         alert(r.message);
@@ -34,7 +34,7 @@ function upDone(fr) {
 <tr><td>内容</td><td><asp:TextBox ID="tbContent" runat="server" TextMode="MultiLine" Columns="80" Rows="12" /></td></tr>
 <tr><td>联系人</td><td><asp:TextBox ID="tbName" runat="server" /></td></tr>
 <tr><td>价格</td><td><asp:TextBox ID="tbPrice" runat="server" /></td></tr>
-<tr><td>图片</td><td><asp:TextBox ID="tbPic" runat="server" Columns="50" /> <img id="picView" src="<%= HttpUtility.HtmlAttributeEncode(sPicPath) %>" alt="" style="max-height:80px" /></td></tr>
+<tr><td>图片</td><td><asp:TextBox ID="tbPic" runat="server" Columns="50" /> <img id="picView" src="<%= sPicPath == "" ? "" : "/" + HttpUtility.HtmlAttributeEncode(sPicPath) %>" alt="" style="max-height:80px" /></td></tr>
 <tr><td>电话</td><td><asp:TextBox ID="tbTel" runat="server" /></td></tr>
 <tr><td>手机</td><td><asp:TextBox ID="tbPhone" runat="server" /></td></tr>
 <tr><td>QQ</td><td><asp:TextBox ID="tbQq" runat="server" /></td></tr>

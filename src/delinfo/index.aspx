@@ -8,7 +8,7 @@
 <body>
 <h1>删除信息</h1>
 <% if (title != "") { %>
-<div class="info"><h2><%=HttpUtility.HtmlEncode(title)%></h2><p><%=HttpUtility.HtmlEncode(tools.noHtml(content))%></p>
+<div class="info"><h2><%=HttpUtility.HtmlEncode(title)%></h2><p><%=content%></p>
 <p>手机：<%=HttpUtility.HtmlEncode(tel)%> 电话：<%=HttpUtility.HtmlEncode(phone)%> QQ：<%=HttpUtility.HtmlEncode(qq)%></p></div>
 <form method="post" action="/delinfo/index.aspx?id=<%=HttpUtility.UrlEncode(id)%>">
 管理密码：<input type="password" name="pass" /> <input type="submit" value="删除" />
