@@ -65,6 +65,8 @@ public class MemberTests
         NewMember("check_taken");
         Assert.Contains("此用户已被别人注册了", (await site.Browser().Get("/register/check.aspx?a=check_taken")).Body);
         Assert.Contains("此用户可以注册", (await site.Browser().Get("/register/check.aspx?a=check_free")).Body);
+        NewMember("check_candy");   // a word that holds a filtered keyword is kept whole
+        Assert.Contains("此用户已被别人注册了", (await site.Browser().Get("/register/check.aspx?a=check_candy")).Body);
     }
 
     [Fact]
@@ -91,6 +93,14 @@ public class MemberTests
         Assert.Equal(200, r.Status);
         Assert.Contains("用户名或密码错误！", r.Body);
         Assert.Null(b.Cookie("qth8User"));
+        foreach (var referer in new[] { "http://localhost.example/login/", "http://a/" })   // a foreign host that begins with ours, a short one
+        {
+            r = await b.Post("/login/", new() { ["qth8UserName"] = "login_2", ["qth8PassWord"] = "secret1" }, referer);
+            Assert.Equal(200, r.Status);
+            Assert.Null(b.Cookie("qth8User"));
+        }
+        NewMember("login_sandy");
+        Assert.Equal(302, (await b.Post("/login/", new() { ["qth8UserName"] = "login_sandy", ["qth8PassWord"] = "secret1" }, "https://localhost/login/")).Status);
     }
 
     async Task<(Browser, string)> PostForm()
@@ -104,7 +114,7 @@ public class MemberTests
 
     Dictionary<string, string> InfoForm(string s, string title) => new()
     {
-        ["s"] = s, ["title"] = title, ["content"] = "info body", ["name"] = "Li", ["price"] = "12", ["phone"] = "0101234",
+        ["s"] = s, ["title"] = title, ["content"] = "handy midtown flat", ["name"] = "Li", ["price"] = "12", ["phone"] = "0101234",
         ["tel"] = "13800000000", ["qq"] = "12345", ["address"] = "", ["address1"] = "street 1", ["pic"] = "",
         ["overdate"] = "10", ["adminpassword"] = "delpw"
     };
@@ -120,6 +130,7 @@ public class MemberTests
         var list = (await b.Get($"/s{s.Split(',')[0]}_a0_m0_p1.html")).Body;
         Assert.Contains($"/{id}.html", list);
         Assert.Contains("PubInfo1", list);
+        Assert.Equal("handy&nbsp;midtown&nbsp;flat", site.Scalar("select content from zenravel_mess where id=@i", ("@i", id)));
         Assert.Contains("密码错误", (await b.Post($"/delinfo/index.aspx?id={id}", new() { ["pass"] = "bad" })).Body);
         Assert.Contains("信息删除成功！", (await b.Post($"/delinfo/index.aspx?id={id}", new() { ["pass"] = "delpw" })).Body);
         Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from zenravel_mess where title='PubInfo1'")));
@@ -138,6 +149,8 @@ public class MemberTests
         r = await b.Post("/postaction.aspx", InfoForm(s, ""), referer: "/post.aspx?s=" + s);
         Assert.Contains("请填写信息标题！", r.Body);
         Assert.Contains("street+1", b.Cookie("zenravel"));
+        Assert.Contains("请填写信息标题！", (await b.Post("/postaction.aspx", InfoForm(s, ""), "https://localhost/post.aspx?s=" + s)).Body);
+        Assert.Contains("请从发布页面提交信息！", (await b.Post("/postaction.aspx", InfoForm(s, "RefusedInfo1"), "http://localhost.example/post.aspx?s=" + s)).Body);
         site.Exec("update zenravel_webconfig set qth8s15='0', qth8Vali='OnePlusOne:2'");
         try
         {

@@ -116,7 +116,7 @@ public class tools
     {
         if (HttpContext.Current.Request.QueryString[str] != null)
         {
-            return HttpContext.Current.Server.HtmlEncode(Regex.Replace(HttpContext.Current.Request.QueryString[str].ToString().Trim(), @"and|exec|insert|select|delete|update|count|chr|mid|master|truncate|char|declare|'", "", RegexOptions.IgnoreCase));
+            return HttpContext.Current.Server.HtmlEncode(Regex.Replace(HttpContext.Current.Request.QueryString[str].ToString().Trim(), @"(?<![\p{L}_])(?:and|exec|insert|select|delete|update|count|chr|mid|master|truncate|char|declare)(?![\p{L}\d_])|'", "", RegexOptions.IgnoreCase));
         }
         else
         {
@@ -133,7 +133,7 @@ public class tools
     {
         if (HttpContext.Current.Request.Form[str] != null)
         {
-            return HttpContext.Current.Server.HtmlEncode(Regex.Replace(HttpContext.Current.Request.Form[str].ToString().Trim(), @"and|exec|insert|select|delete|update|count|chr|mid|master|truncate|char|declare|'",
+            return HttpContext.Current.Server.HtmlEncode(Regex.Replace(HttpContext.Current.Request.Form[str].ToString().Trim(), @"(?<![\p{L}_])(?:and|exec|insert|select|delete|update|count|chr|mid|master|truncate|char|declare)(?![\p{L}\d_])|'",
                "", RegexOptions.IgnoreCase));
         }
         else
@@ -259,7 +259,7 @@ public class tools
             com.Parameters.AddWithValue("@id", id);
             con.Open();
             string nowDate = System.DateTime.Today.Day.ToString();
-            if (com.ExecuteScalar().ToString() != nowDate)
+            if (Convert.ToString(com.ExecuteScalar()) != nowDate)
             {
                 com = new SqlCommand("update zenravel_user_list set zenravel_today_Date=" + nowDate + ",zenravel_today_Point=1,point=point+1 where id=@id", con);
             }
@@ -323,7 +323,8 @@ public class tools
         if (HttpContext.Current.Request.ServerVariables["HTTP_REFERER"] != null)
         {
             string localStr = HttpContext.Current.Request.ServerVariables["SERVER_NAME"].ToString();
-            string reverStr = HttpContext.Current.Request.ServerVariables["HTTP_REFERER"].ToString().Substring(7, localStr.Length);
+            Uri referer;
+            string reverStr = Uri.TryCreate(HttpContext.Current.Request.ServerVariables["HTTP_REFERER"].ToString(), UriKind.Absolute, out referer) ? referer.Host : "";
             if (localStr == reverStr)
             {
                 return true;
@@ -552,7 +553,7 @@ public class tools
             {
                 if (power != "0")
                 {
-                    getBizSiteMess("http://" + HttpContext.Current.Request.ServerVariables["server_name"].ToString() + "/company/a/" + pageStyle + "/index.asp?id=" + domainUid);
+                    getBizSiteMess("http://" + HttpContext.Current.Request.ServerVariables["LOCAL_ADDR"].ToString() + "/company/a/" + pageStyle + "/index.asp?id=" + domainUid);
                     HttpContext.Current.Response.End();
                 }
                 else

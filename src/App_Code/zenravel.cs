@@ -548,7 +548,7 @@ using System.Data;
             {
                 resultsStr = HttpContext.Current.Request.Form[name].ToString();
             }
-            resultsStr = Regex.Replace(resultsStr, @"and|exec|insert|select|delete|update|count|chr|mid|master|truncate|char|declare|'", "", RegexOptions.IgnoreCase);
+            resultsStr = Regex.Replace(resultsStr, @"(?<![\p{L}_])(?:and|exec|insert|select|delete|update|count|chr|mid|master|truncate|char|declare)(?![\p{L}\d_])|'", "", RegexOptions.IgnoreCase);
             resultsStr = HttpContext.Current.Server.HtmlEncode(resultsStr);
             return resultsStr;
         }
@@ -562,7 +562,8 @@ using System.Data;
             if (HttpContext.Current.Request.ServerVariables["HTTP_REFERER"] != null)
             {
                 string servname = HttpContext.Current.Request.ServerVariables["SERVER_NAME"].ToString();
-                string sn = HttpContext.Current.Request.ServerVariables["HTTP_REFERER"].ToString().Substring(7, servname.Length);
+                Uri referer;
+                string sn = Uri.TryCreate(HttpContext.Current.Request.ServerVariables["HTTP_REFERER"].ToString(), UriKind.Absolute, out referer) ? referer.Host : "";
                 if (servname == sn)
                 {
                     return true;
