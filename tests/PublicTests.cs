@@ -69,6 +69,28 @@ public class PublicTests
         Assert.Contains("boxTitle", r.Body);
         b.SetCookie("displaytype", "1");
         Assert.Contains("mblTitle", (await b.Get("/s3_a1_m100,1000_p1.html")).Body);
+
+        // The page size setting (s1): empty keeps the default; 6 puts the second of two
+        // wide pinned infos (weight 4) across the page end, and page 2 still shows.
+        Info("ListWideA", ("price", 77777), ("topstate", 4));
+        Info("ListWideB", ("price", 77777), ("topstate", 4));
+        var s1 = site.Scalar("select top 1 qth8s1 from zenravel_webconfig");
+        try
+        {
+            site.Exec("update zenravel_webconfig set qth8s1=''");
+            var empty = await site.Browser().Get("/s3_a1_m100,1000_p1.html");
+            Assert.Equal(200, empty.Status);
+            Assert.Contains("ListPlain", empty.Body);
+            site.Exec("update zenravel_webconfig set qth8s1='6'");
+            var wide = await site.Browser().Get("/s0_a0_m77770,77780_p1.html");
+            Assert.Contains("ListWideA", wide.Body);
+            Assert.Contains("ListWideB", wide.Body);
+            Assert.Equal(200, (await site.Browser().Get("/s0_a0_m77770,77780_p2.html")).Status);
+        }
+        finally
+        {
+            site.Exec("update zenravel_webconfig set qth8s1=@s", ("@s", s1));
+        }
     }
 
     [Fact]
@@ -95,8 +117,10 @@ public class PublicTests
     {
         int id = Info("WapInfo", ("sort", 2), ("sort1", 5));
         Info("WapOther", ("sort", 1), ("sort1", 4));
+        Info("Tom & Jerry", ("sort", 2), ("sort1", 5));   // a title as the admin edit stores it
         var r = await site.Browser().Get("/wap/s5_a0_m0_p1.html");
         Assert.Contains($"/wap/{id}.html", r.Body);
+        Assert.Contains(">Tom &amp; Jerry</a>", r.Body);
         Assert.DoesNotContain("WapOther", r.Body);
         Assert.Contains("WapInfo", (await site.Browser().Get("/wap/")).Body);
     }

@@ -145,8 +145,8 @@
 
       //2、获取记录总数
       int mNum;
-      using (SqlCommand rdComm3 = new SqlCommand("select count(*) from zenravel_mess", conn)) {
-        mNum = Convert.ToInt32(rdComm3.ExecuteScalar());//获取全部信息数
+      using (SqlCommand rdComm3 = new SqlCommand("select count(*) from zenravel_mess" + (s3 == "0" ? " where power=1" : ""), conn)) {
+        mNum = Convert.ToInt32(rdComm3.ExecuteScalar());//获取全部信息数（信息仅审核后显示时只计已审核的）
       }
       //3、开始引入分页函数
       if (mNum%webconfig_num==0){
@@ -366,7 +366,7 @@
       string lastStr= "s0_a0_m0_";
       int lastStrM=mNum;
       string pageList="<div class=\"pageNum\">第1/" + lastStrM + "页</div><div class=\"pageNum\"><a href=\"/" + lastStr + "p1.html\">首页</a></div><div class=\"pageNum check\"><a href=\"/" + lastStr + "p1.html\">1</a></div>";
-      for(int i=2;i<=pageMax;i++){//首页只显示12个分页按钮
+      for(int i=2;i<=pageMax && i<=lastStrM;i++){//首页只显示12个分页按钮
         pageList=pageList+
           "<div class=\"pageNum\"><a href=\"/" + lastStr + "p"+i+".html\">"+i+"</a></div>";
       }

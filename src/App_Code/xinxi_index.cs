@@ -53,7 +53,11 @@ public class xinxi_index : System.Web.UI.Page
         sWebName = wi.name;
         sWebDomain = " www." + wi.domain;
         sWebCity = wi.city;
-        int.TryParse(wi.s1, out iListnum);
+        int iSetListnum;
+        if (int.TryParse(wi.s1, out iSetListnum) && iSetListnum > 0)
+        {
+            iListnum = iSetListnum;
+        }
         string sFilter = wi.s3;//筛选
         string sType = wi.s8;//展示类型
 
@@ -359,9 +363,8 @@ public class xinxi_index : System.Web.UI.Page
             }
             if (sType == "0")//列表展示
             {
-                for (int i = 0; i < iPageMod;)
+                for (int i = 0; i < iPageMod && myreader.Read();)
                 {
-                    myreader.Read();
                     sMTop = "<span>面议</span>";
                     if (myreader["price"].ToString() != "0")
                     {
@@ -457,9 +460,8 @@ public class xinxi_index : System.Web.UI.Page
             }
             else//图片展示
             {
-                for (int i = 0; i < iPageMod;)
+                for (int i = 0; i < iPageMod && myreader.Read();)
                 {
-                    myreader.Read();
                     if (myreader["topstate"].ToString() == "1")
                     {
                         i += 1;

@@ -44,6 +44,8 @@ public partial class delinfo_index : System.Web.UI.Page
             }
             else
             {
+                sqldr.Close();
+                sqlconn.Close();
                 Response.Redirect("/notfound.aspx");
             }
             sqldr.Close();

@@ -206,22 +206,22 @@ public partial class wap_index : System.Web.UI.Page
                         timgSrc = "&nbsp;" + (Convert.ToDouble(myreader["price"].ToString()) / 10000.0) + "<span>万</span>";
                 }
                 string strTitle = "";
-                if (myreader["title"].ToString().Length > 16) strTitle = strTitle + myreader["title"].ToString().Substring(0, 16);
-                else strTitle = strTitle + myreader["title"].ToString();
+                if (myreader["title"].ToString().Length > 16) strTitle = strTitle + HttpUtility.HtmlEncode(myreader["title"].ToString().Substring(0, 16));
+                else strTitle = strTitle + HttpUtility.HtmlEncode(myreader["title"].ToString());
 
                 string teltemp = "", sQQ = "", sPhone="";
 
                 if (myreader["tel"].ToString() != "")
                 {
-                    teltemp = "&nbsp;手机：<a href=\"http://e.classifieds.example/cha/" + myreader["tel"].ToString() + ".html\" target=\"_blank\">" + myreader["tel"].ToString() + "</a>";
+                    teltemp = "&nbsp;手机：<a href=\"http://e.classifieds.example/cha/" + HttpUtility.HtmlEncode(myreader["tel"].ToString()) + ".html\" target=\"_blank\">" + HttpUtility.HtmlEncode(myreader["tel"].ToString()) + "</a>";
                 }
                 if (teltemp == "")
                 {
                     if (myreader["phone"].ToString() != "")
-                        sPhone = "&nbsp;电话：" + myreader["phone"].ToString();
+                        sPhone = "&nbsp;电话：" + HttpUtility.HtmlEncode(myreader["phone"].ToString());
                     else 
                     {
-                        if (myreader["qq"].ToString() != "") sQQ = "&nbsp;QQ：" + myreader["qq"].ToString();
+                        if (myreader["qq"].ToString() != "") sQQ = "&nbsp;QQ：" + HttpUtility.HtmlEncode(myreader["qq"].ToString());
                     }
                 }
                 allMessStr += "<li><a href=\"/wap/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + strTitle + "</a><span>" + timgSrc + "</span>&nbsp<span>[顶]</span><div class=\"c\">" + teltemp + sPhone + sQQ + "&nbsp;(" + myreader["sortname"].ToString() + "/" + myreader["sortname1"].ToString() + "/" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM-dd") + ")</div></li>\n";
@@ -244,22 +244,22 @@ public partial class wap_index : System.Web.UI.Page
                         timgSrc = "&nbsp;" + (Convert.ToDouble(myreader["price"].ToString()) / 10000.0) + "<span>万</span>";
                 }
                 string strTitle = "";
-                if (myreader["title"].ToString().Length > 16) strTitle = strTitle + myreader["title"].ToString().Substring(0, 16);
-                else strTitle = strTitle + myreader["title"].ToString();
+                if (myreader["title"].ToString().Length > 16) strTitle = strTitle + HttpUtility.HtmlEncode(myreader["title"].ToString().Substring(0, 16));
+                else strTitle = strTitle + HttpUtility.HtmlEncode(myreader["title"].ToString());
 
                 string teltemp = "", sQQ = "", sPhone="";
 
                 if (myreader["tel"].ToString() != "")
                 {
-                    teltemp = "手机：<a href=\"http://e.classifieds.example/cha/" + myreader["tel"].ToString() + ".html\" target=\"_blank\">" + myreader["tel"].ToString() + "</a>";
+                    teltemp = "手机：<a href=\"http://e.classifieds.example/cha/" + HttpUtility.HtmlEncode(myreader["tel"].ToString()) + ".html\" target=\"_blank\">" + HttpUtility.HtmlEncode(myreader["tel"].ToString()) + "</a>";
                 }
                 if (teltemp == "")
                 {
                     if (myreader["phone"].ToString() != "")
-                        sPhone = "电话：" + myreader["phone"].ToString(); 
+                        sPhone = "电话：" + HttpUtility.HtmlEncode(myreader["phone"].ToString()); 
                     else 
                     {
-                        if (myreader["qq"].ToString() != "") sQQ = "QQ：" + myreader["qq"].ToString();
+                        if (myreader["qq"].ToString() != "") sQQ = "QQ：" + HttpUtility.HtmlEncode(myreader["qq"].ToString());
                     }
                 }
                 allMessStr += "<li><a href=\"/wap/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + strTitle + "</a><span>" + timgSrc + "</span><div class=\"c\">" + teltemp + sPhone + sQQ + "&nbsp;(" + myreader["sortname"].ToString() + "/" + myreader["sortname1"].ToString() + "/" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM-dd") + ")</div></li>\n";
