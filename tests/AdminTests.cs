@@ -45,6 +45,7 @@ public class AdminTests
         Assert.Contains("登录失败", bad.Body);
         Assert.Null(b.Cookie("xtAdmin"));
         b = await Admin();
+        Assert.DoesNotContain(site.Scalar("select password from zenravel_admin where username='admin'").ToString(), b.Cookie("xtAdmin"));
         Assert.Contains("/acad/config.aspx", (await b.Get("/acad/index.aspx")).Body);
         Assert.Equal(200, (await b.Get("/acad/sort.aspx")).Status);
         Assert.Contains("退出成功", (await b.Get("/acad/action.aspx?s=quit")).Body);

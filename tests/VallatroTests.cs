@@ -10,11 +10,11 @@ public class VallatroTests
 
     const string Edit = "http://localhost/acad/vallatro/editUser.aspx";
 
-    // The cookie acad/login.aspx writes for the seed admin (code = the stored md5 of admin888).
+    // The cookie acad/login.aspx writes for the seed admin (code = the md5 of the stored md5 of admin888).
     Browser Admin()
     {
         var b = site.Browser();
-        b.SetCookie("xtAdmin", "state=true&userName=admin&code=469e80d32c0559f8");
+        b.SetCookie("xtAdmin", "state=true&userName=admin&code=" + SiteFixture.Md5("469e80d32c0559f8", 32));
         return b;
     }
 
@@ -177,7 +177,7 @@ public class VallatroTests
         File.SetLastWriteTime(Path.Combine(dir, "vone.jpg"), DateTime.Now);
         await b.Get("/acad/vallatro/action.aspx?s=delPic&path=/upfiles/vpic/");
         Assert.Equal(new[] { "vone.jpg", "vproduct.jpg", "vused.jpg" }, Directory.GetFiles(dir).Select(Path.GetFileName).Order());
-        r = await b.Get("/acad/vallatro/action.aspx?s=delThisPic&path=" + Uri.EscapeDataString(Path.Combine(dir, "vone.jpg")));
+        r = await b.Get("/acad/vallatro/action.aspx?s=delThisPic&path=/upfiles/vpic/vone.jpg");
         Assert.Equal("/acad/index.aspx", r.Location);
         Assert.False(File.Exists(Path.Combine(dir, "vone.jpg")));
     }

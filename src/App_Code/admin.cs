@@ -14,12 +14,11 @@ public class admin
             string code = tools.valiString(System.Web.HttpContext.Current.Request.Cookies["xtAdmin"]["code"].ToString());
             //S取得数据，验证可用性
             SqlConnection sqlconn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
-            SqlCommand sqlcomm = new SqlCommand("select top 1 * from zenravel_admin where username=@userName and password=@code", sqlconn);
+            SqlCommand sqlcomm = new SqlCommand("select top 1 * from zenravel_admin where username=@userName", sqlconn);
             sqlcomm.Parameters.AddWithValue("@userName", userName);
-            sqlcomm.Parameters.AddWithValue("@code", code);
             sqlconn.Open();
             SqlDataReader sqldr = sqlcomm.ExecuteReader();
-            if (sqldr.Read())
+            if (sqldr.Read() && code == tools.md5(sqldr["password"].ToString(), 32))
             {
                 sqldr.Close();
                 sqldr.Dispose();
@@ -55,12 +54,11 @@ public class admin
             string code = tools.valiString(System.Web.HttpContext.Current.Request.Cookies["xtAdmin"]["code"].ToString());
             //S取得数据，验证可用性
             SqlConnection sqlconn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
-            SqlCommand sqlcomm = new SqlCommand("select top 1 * from zenravel_admin where username=@userName and password=@code", sqlconn);
+            SqlCommand sqlcomm = new SqlCommand("select top 1 * from zenravel_admin where username=@userName", sqlconn);
             sqlcomm.Parameters.AddWithValue("@userName", userName);
-            sqlcomm.Parameters.AddWithValue("@code", code);
             sqlconn.Open();
             SqlDataReader sqldr = sqlcomm.ExecuteReader();
-            if (sqldr.Read())
+            if (sqldr.Read() && code == tools.md5(sqldr["password"].ToString(), 32))
             {
                 sqldr.Close();
                 sqldr.Dispose();

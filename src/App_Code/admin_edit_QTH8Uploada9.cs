@@ -21,7 +21,7 @@ public class admin_edit_QTH8Uploada9 : System.Web.UI.Page
             else
             {
                 string sFileFullName = uploadFile.FileName.ToString();
-                string sFileEXT = sFileFullName.Substring(sFileFullName.Length - 3).ToLower();
+                string sFileEXT = sFileFullName.Substring(Math.Max(0, sFileFullName.Length - 3)).ToLower();
                 if (sFileEXT == "jpg" || sFileEXT == "gif" || sFileEXT == "png" || sFileEXT == "bmp")
                 {
                     DateTime _dtNow = DateTime.Now;

@@ -85,7 +85,7 @@ public partial class acad_action : System.Web.UI.Page {
                     Conn.Dispose();
 
                     //转向
-                    Response.Redirect(Request.ServerVariables["HTTP_REFERER"].ToString());
+                    Response.Redirect(Request.ServerVariables["HTTP_REFERER"] ?? "index.aspx");
                 }
             }
 

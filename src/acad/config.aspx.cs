@@ -119,8 +119,8 @@ public partial class admin_config : System.Web.UI.Page
     /// </summary>
     protected void btPost_ServerClick(object sender, EventArgs e)
     {
-        // These starting values do not survive. int.TryParse sets its out argument to 0 on
-        // failure, so blank or non-numeric input is saved as 0, not as 48, 10, 30 or 1024.
+        // These starting values are the defaults that blank or non-numeric input is saved as:
+        // int.TryParse sets its out argument to 0 on failure, so each failed parse puts them back.
         int s1val = 48;
         int s2val = 10;
         int s3val = 0;
@@ -131,10 +131,10 @@ public partial class admin_config : System.Web.UI.Page
         int s8val = 0;
         int s14val = 0;
 
-        int.TryParse(s1.Value, out s1val);
-        int.TryParse(s2.Value, out s2val);
-        int.TryParse(s4.Value, out s4val);
-        int.TryParse(s6.Value, out s6val);
+        if (!int.TryParse(s1.Value, out s1val)) s1val = 48;
+        if (!int.TryParse(s2.Value, out s2val)) s2val = 10;
+        if (!int.TryParse(s4.Value, out s4val)) s4val = 30;
+        if (!int.TryParse(s6.Value, out s6val)) s6val = 1024;
         // Inverse of the load mapping: checked s3, s5 and s14 store 0, checked s7 stores 1, so a
         // load followed by a save leaves the flags unchanged.
         if (cbS3.Checked)

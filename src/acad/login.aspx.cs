@@ -28,7 +28,7 @@ public partial class acad_login : System.Web.UI.Page
         {
             Response.Cookies["xtAdmin"]["state"] = "true";
             Response.Cookies["xtAdmin"]["userName"] = myReader["username"].ToString();
-            Response.Cookies["xtAdmin"]["code"] = myReader["password"].ToString();
+            Response.Cookies["xtAdmin"]["code"] = tools.md5(myReader["password"].ToString(), 32);
             Response.Cookies["xtAdmin"].Expires = DateTime.Now.AddDays(1);
             myReader.Close();
             conn.Close();

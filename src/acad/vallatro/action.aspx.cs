@@ -153,7 +153,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
                 conn.Open();
                 SqlDataReader dr = myCommand.ExecuteReader();
                 date=DateTime.Now;
-                ip = "";
+                ip = null;
                 if (dr.Read())
                 {
                     date = Convert.ToDateTime(dr["msdate"].ToString());
@@ -163,7 +163,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
                 myCommand = new SqlCommand("delete zenravel_user_mess where ip=@ip and msdate>@date", conn);
                 addParam(myCommand, "@ip", ip);
                 addParam(myCommand, "@date", date.ToShortDateString());
-                myCommand.ExecuteNonQuery();
+                if (ip != null) myCommand.ExecuteNonQuery();
                 conn.Close();
                 conn.Dispose();
                 Response.Redirect(Request.ServerVariables["HTTP_REFERER"].ToString());
@@ -441,7 +441,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
             {
                 string path;
                 path = tools.requestDate("path");
-                string fullPath = Path.GetFullPath(path);
+                string fullPath = Path.GetFullPath(Server.MapPath("~/" + path.TrimStart('/')));
                 string rootPath = Path.GetFullPath(Request.PhysicalApplicationPath);
                 if (!rootPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 {
