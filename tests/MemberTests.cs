@@ -28,13 +28,14 @@ public class MemberTests
         try
         {
             var b = site.Browser();
-            var r = await b.Post("/register/index.aspx", RegForm("regok_1"), referer: "/register/");
+            var reg = RegForm("regok_1"); reg["qth8Email"] = "regok_1+shop@example.com";
+            var r = await b.Post("/register/index.aspx", reg, referer: "/register/");
             Assert.Equal(302, r.Status);
             Assert.StartsWith("/register/reg_ok.aspx?username=regok_1", r.Location);
             string id = site.Scalar("select id from zenravel_user_list where zenravel_user_name='regok_1'").ToString();
             Assert.Contains("id=" + id, b.Cookie("qth8User"));
             Assert.Contains("key=" + SiteFixture.Md5(SiteFixture.Md5("pw123456", 16), 32), b.Cookie("qth8User"));
-            Assert.Contains("regok_1", (await b.Get(r.Location)).Body);
+            Assert.Contains("regok_1+shop@example.com", (await b.Get(r.Location)).Body);
             // a taken name and unequal passwords are refused, the typed name kept
             foreach (var form in new[] { RegForm("regok_1"), RegForm("regok_2", pass1: "other") })
             {

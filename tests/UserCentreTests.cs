@@ -182,10 +182,10 @@ public class UserCentreTests
     public async Task GuestbookMessagesAreListedAndDeleted()
     {
         var (uid, _, b) = Member();
-        site.Exec("insert into zenravel_user_mess (uid, mess) values (@u, 'Guest note')", ("@u", uid));
+        site.Exec("insert into zenravel_user_mess (uid, mess) values (@u, 'Guest note from Tom & Jerry <Team>')", ("@u", uid));
         int id = Convert.ToInt32(site.Scalar("select id from zenravel_user_mess where uid=@u", ("@u", uid)));
         var page = await b.Get("/user/liuyan.aspx");
-        Assert.Contains("Guest note", page.Body);
+        Assert.Contains("Guest note from Tom &amp; Jerry &lt;Team&gt;", page.Body);
         Assert.Contains("action.aspx?s=delly&id=" + id, page.Body);
         var r = await b.Get("/user/action.aspx?s=delly&id=" + id, Ref);
         Assert.Contains("/user/liuyan.aspx?p=1", r.Body);
@@ -196,14 +196,14 @@ public class UserCentreTests
     public async Task ReviewsAreListedAndAnswered()
     {
         var (uid, _, b) = Member(0);
-        site.Exec("insert into zenravel_bizreview (reviewBizId, reviewContent, reviewSort) values (@u, 'Nice place', 2)", ("@u", uid));
+        site.Exec("insert into zenravel_bizreview (reviewBizId, reviewContent, reviewSort) values (@u, 'Nice place for R&D <Team>', 2)", ("@u", uid));
         int id = Convert.ToInt32(site.Scalar("select id from zenravel_bizreview where reviewBizId=@u", ("@u", uid)));
         var page = await b.Get("/user/review.aspx");
-        Assert.Contains("举报：</strong>Nice place", page.Body);
+        Assert.Contains("举报：</strong>Nice place for R&amp;D &lt;Team&gt;", page.Body);
         Assert.Contains("您还没有回复这条举报", page.Body);
         var url = "/user/actionRevert.aspx?id=" + id;
         var form = await b.Get(url, "http://localhost/user/review.aspx");
-        Assert.Contains("Nice place", form.Body);
+        Assert.Contains("Nice place for R&amp;D &lt;Team&gt;", form.Body);
         Assert.Equal("/login/", (await b.Get(url)).Location); // no Referer
         Assert.Contains("没有这条评论", (await Member().b.Get(url, "http://localhost/user/review.aspx")).Body);
         var f = Hidden(form.Body); f["reviewRevert"] = "Thank you"; f["reviewSubmit"] = "回复";

@@ -93,7 +93,7 @@ public partial class reg_index : System.Web.UI.Page
 				Response.Cookies["qth8User"]["key"] = tools.md5(tools.md5(uPass, 16), 32);
 				Response.Cookies["qth8User"].Expires = System.DateTime.Now.AddDays(1);
 			
-				Response.Redirect("reg_ok.aspx?username="+ uName +"&email="+ uEmail +"");
+				Response.Redirect("reg_ok.aspx?username="+ uName +"&email="+ Server.UrlEncode(uEmail) +"");
 				Response.End();
 			}
 		}

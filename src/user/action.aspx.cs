@@ -585,8 +585,8 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             string linkTemp;
             if (sr == "addLink")
             {
-                linkName = tools.requestForm("linkName");
-                linkUrl = tools.requestForm("linkUrl");
+                linkName = tools.requestForm("linkName").Replace(",", "，");
+                linkUrl = tools.requestForm("linkUrl").Replace(",", "%2C");
                 if (linkName != "" && linkUrl != "")
                 {
                     linkTemp = linkName + "|" + linkUrl + ",";
@@ -685,7 +685,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
                     cmd.Parameters.AddWithValue("@uid", uid);
                     linkTemp = cmd.ExecuteScalar().ToString();
                     linkArray = linkTemp.Split(',');
-                    linkTemp = linkTemp.Replace(linkArray[id_i].ToString() + ",", "");
+                    linkTemp = string.Join(",", System.Linq.Enumerable.Where(linkArray, (l, n) => n != id_i || l == ""));
                     cmd = new SqlCommand("update zenravel_user_list set zenravel_Link=@link where id=@uid", conn);
                     cmd.Parameters.AddWithValue("@link", linkTemp);
                     cmd.Parameters.AddWithValue("@uid", uid);
@@ -701,8 +701,8 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             //网站特色的处理//sr == "addIndex"
             if (sr == "addIndex")
             {
-                linkName = tools.requestForm("linkName");
-                linkUrl = tools.requestForm("linkUrl");
+                linkName = tools.requestForm("linkName").Replace(",", "，");
+                linkUrl = tools.requestForm("linkUrl").Replace(",", "%2C");
                 if (linkName != "" && linkUrl != "")
                 {
                     linkTemp = linkName + "|" + linkUrl + ",";
@@ -800,7 +800,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
                     cmd.Parameters.AddWithValue("@uid", uid);
                     linkTemp = cmd.ExecuteScalar().ToString();
                     linkArray = linkTemp.Split(',');
-                    linkTemp = linkTemp.Replace(linkArray[id_i].ToString() + ",", "");
+                    linkTemp = string.Join(",", System.Linq.Enumerable.Where(linkArray, (l, n) => n != id_i || l == ""));
                     cmd = new SqlCommand("update zenravel_user_list set zenravel_web_index=@index where id=@uid", conn);
                     cmd.Parameters.AddWithValue("@index", linkTemp);
                     cmd.Parameters.AddWithValue("@uid", uid);

@@ -18,9 +18,15 @@ public partial class user_actionRevert : Page{
             SqlDataReader rTmp=com.ExecuteReader();
             if(rTmp.Read()){
                 if(rTmp["reviewBizId"].ToString()==uid){
-                    reviewContent.InnerHtml="<strong>内容：</strong>"+rTmp["reviewContent"].ToString();
+                    reviewContent.InnerHtml="<strong>内容：</strong>"+Server.HtmlEncode(rTmp["reviewContent"].ToString());
+                    rTmp.Close();
+                    conn.Close();
+                    conn.Dispose();
                 }else{
                     Response.Write("没有这条评论");
+                    rTmp.Close();
+                    conn.Close();
+                    conn.Dispose();
                     Response.End();
                     rTmp.Close();
                     conn.Close();
@@ -28,6 +34,9 @@ public partial class user_actionRevert : Page{
                 }
             }else{
                 Response.Write("没有这条评论");
+                rTmp.Close();
+                conn.Close();
+                conn.Dispose();
                 Response.End();
                 rTmp.Close();
                 conn.Close();

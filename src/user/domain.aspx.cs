@@ -49,7 +49,7 @@ public partial class user_domain : System.Web.UI.Page
       domainListStr = dr["zenravel_Domain"].ToString();
       domainDate = dr["zenravel_DomainDate"].ToString();
     }
-    string[] domainArr = domainListStr.Split(',');
+    string[] domainArr = domainListStr.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
     for (int i = 0; i < domainArr.Length; i++)
     {
       domainTableStr += "<tr><td><a href=\"http://" + domainArr[i] + "\" target=\"_blank\">" + domainArr[i] + "</a></td><td>" + domainDate + "</td></tr>";

@@ -57,7 +57,7 @@ public partial class user_liuyan : System.Web.UI.Page
         if ((startIndex + i) < sqlDataView.Rows.Count)
         {
           string reviewId = sqlDataView.Rows[startIndex + i]["id"].ToString();
-          string reviewContent = sqlDataView.Rows[startIndex + i]["mess"].ToString();
+          string reviewContent = Server.HtmlEncode(sqlDataView.Rows[startIndex + i]["mess"].ToString());
           reviewStr += "<div class=\"liuyanBox\">\n"
                      + "<div class=\"mess\">" + reviewContent + "&nbsp;&nbsp;<span class=\"date\">(" + sqlDataView.Rows[startIndex + i]["msdate"] + ")</span>&nbsp;&nbsp;<a href=\"action.aspx?s=delly&id=" + reviewId + "\">[删除]</a></div>\n"
                      + "</div>";

@@ -26,7 +26,7 @@ public partial class user_messManage : Page{
             //分页记录起始
             int pageNow=1;
             int.TryParse(tools.requestDate("p"),out pageNow);
-            if(pageNow==0){
+            if(pageNow<1){
                 pageNow=1;
             }
 

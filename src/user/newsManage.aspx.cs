@@ -31,7 +31,7 @@ public partial class user_newsManage : System.Web.UI.Page
             string companyIndexStyle = infoArray.s7;
             int p = 1;
             int.TryParse(tools.requestDate("p"), out  p);
-            if (p == 0) p = 1;
+            if (p < 1) p = 1;
             uid = tools.valiString(Request.Cookies["qth8User"]["id"].ToString());
             if (!tools.valiVip(uid))
             {

@@ -50,7 +50,7 @@ public partial class user_review : System.Web.UI.Page
       {
         if ((startIndex + i) < sqlDataView.Rows.Count)
         {
-          string reviewContent = sqlDataView.Rows[startIndex + i]["reviewContent"].ToString();
+          string reviewContent = Server.HtmlEncode(sqlDataView.Rows[startIndex + i]["reviewContent"].ToString());
           string reviewSort = "";
           if (Convert.ToInt32(sqlDataView.Rows[startIndex + i]["reviewSort"]) == 1)
           {
