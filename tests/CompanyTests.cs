@@ -101,6 +101,17 @@ public class CompanyTests
         Assert.Contains("ShowPhone", r.Body);
         Assert.Contains("Full description", r.Body);
         Assert.Contains("99.5", r.Body);
+        // A style whose detail page cuts title and content: texts longer than N only before &nbsp; becomes a space.
+        var gb = System.Text.Encoding.GetEncoding("GB2312");
+        string tpl = Path.Combine(site.Root, "company", "template"), cut = Path.Combine(tpl, "cut");
+        Directory.CreateDirectory(cut);
+        foreach (var f in new[] { "top.html", "foot.html" }) File.Copy(Path.Combine(tpl, "0", f), Path.Combine(cut, f), true);
+        File.WriteAllText(Path.Combine(cut, "show.html"), File.ReadAllText(Path.Combine(tpl, "0", "show.html"), gb).Replace("${pTitle,0}", "${pTitle,30}").Replace("${pContent,0}", "${pContent,40}"), gb);
+        site.Exec("update zenravel_user_list set zenravel_page_style='cut' where id=@u", ("@u", u));
+        id = Item(u, 1, "Tom&nbsp;&amp;&nbsp;Jerry&nbsp;phones", "Phones", 0, "Fast&nbsp;phone&nbsp;with&nbsp;a&nbsp;good&nbsp;camera");
+        r = await site.Browser().Get($"/company/show_{u}_{id}.html");
+        Assert.Contains("<h2>Tom &amp; Jerry phones</h2>", r.Body);
+        Assert.Contains("<div>Fast phone with a good camera</div>", r.Body);
     }
 
     [Fact]

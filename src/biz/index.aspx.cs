@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.UI;
 using System.Data.SqlClient;
 using System.Configuration;
+using System.Text.RegularExpressions;
 public partial class biz_index : Page{
     private string pn = tools.requestDate("p");   // 页码
     public string s1 = tools.requestDate("s");   // 分类变量
@@ -224,7 +225,7 @@ public partial class biz_index : Page{
                     // 会员自有域名
                     tmpUrl="http://www."+rTmp["zenravel_user_name"].ToString()+"."+sWebDomain;
                 }
-                if(rTmp["zenravel_url"].ToString()!=""){
+                if(Regex.IsMatch(rTmp["zenravel_url"].ToString(),"^https?://",RegexOptions.IgnoreCase)){
                     tmpUrl=rTmp["zenravel_url"].ToString();
                 }
 				//简介最大长度
@@ -263,7 +264,7 @@ public partial class biz_index : Page{
 				}
 				//查看详细的url				
 				string tmpUrl="/biz/show-"+rTmp["zenravel_mid"].ToString()+".html";
-                if(rTmp["zenravel_url"].ToString()!=""){
+                if(Regex.IsMatch(rTmp["zenravel_url"].ToString(),"^https?://",RegexOptions.IgnoreCase)){
                     tmpUrl=rTmp["zenravel_url"].ToString();
                 }
 				//简介最大长度

@@ -109,6 +109,7 @@ public partial class news : System.Web.UI.Page
                     myCmdPages = new SqlCommand("select min(num) from zenravel_commodity where id in(select top " + temp_i.ToString() + " id from zenravel_commodity where uid=" + uid + uSQL + " order by num desc)", myConn);
                     myCmdPages.Parameters.AddWithValue("@sort", strSort);
                     getMinNum = myCmdPages.ExecuteScalar().ToString();
+                    if (getMinNum == "") { getMinNum = "0"; }
                     newsSQl = "select top " + getTopNum.ToString() + " * from zenravel_commodity where uid=" + uid + uSQL + " and num<" + getMinNum + " order by num desc";
                 }
                 myCmdPages = new SqlCommand(newsSQl, myConn);

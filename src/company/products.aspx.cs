@@ -107,8 +107,9 @@ public partial class products : System.Web.UI.Page
                     myCmdPages = new SqlCommand("select min(num) from zenravel_commodity where id in(select top " + temp_i.ToString() + " id from zenravel_commodity where uid=" + uid + uSQL + " order by num desc)", myConn);
                     myCmdPages.Parameters.AddWithValue("@sort", strSort);
                     // If the page is past the end, min() still returns the lowest num, so the page
-                    // comes out empty.
+                    // comes out empty; with no rows at all min() is empty and 0 is used.
                     getMinNum = myCmdPages.ExecuteScalar().ToString();
+                    if (getMinNum == "") { getMinNum = "0"; }
                     newsSQl = "select top " + getTopNum.ToString() + " * from zenravel_commodity where uid=" + uid + uSQL + " and num<" + getMinNum + " order by num desc";
                 }
                 myCmdPages = new SqlCommand(newsSQl, myConn);

@@ -146,8 +146,8 @@ public partial class show : System.Web.UI.Page
                 }
 
 
-                // ${pTitle,N} caps the title at N characters; N of 0, or a title no longer than N,
-                // inserts the raw title unchanged.
+                // ${pTitle,N} caps the title at N characters of its text (<br> and &nbsp;
+                // converted); N of 0 inserts the raw title unchanged.
                 RetrunTmpStr = Regex.Match(Html, "\\$\\{pTitle,[\\d]+\\}").ToString();
                 if (RetrunTmpStr != "")
                 {
@@ -159,12 +159,9 @@ public partial class show : System.Web.UI.Page
                     ReplaceBackStr = myRead["title"].ToString();
                     if (nnn != 0)
                     {
+                        ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                         if (ReplaceBackStr.Length > nnn)
                         {
-                            // Markup is stripped only when cutting, and the cut is applied to the
-                            // stripped text. That text must still be at least N characters long,
-                            // or Substring throws.
-                            ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                             ReplaceBackStr = ReplaceBackStr.Substring(0, nnn);
                         }
                     }
@@ -184,10 +181,10 @@ public partial class show : System.Web.UI.Page
                     ReplaceBackStr = myRead["content"].ToString();
                     if (nnnx != 0)
                     {
+                        ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                         if (ReplaceBackStr.Length > nnnx)
                         {
 
-                            ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
                             ReplaceBackStr = ReplaceBackStr.Substring(0, nnnx);
                         }
                     }

@@ -8,6 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using System.IO;
+using System.Text.RegularExpressions;
 public partial class biz_show_index : System.Web.UI.Page
 {
     public int id = 0;
@@ -128,7 +129,7 @@ public partial class biz_show_index : System.Web.UI.Page
                 sAbout = sqldr["zenravel_about"].ToString();
 
                 //url
-                if (sqldr["zenravel_url"].ToString() != "")
+                if (Regex.IsMatch(sqldr["zenravel_url"].ToString(), "^https?://", RegexOptions.IgnoreCase))
                 {
                     sUrl = sqldr["zenravel_url"].ToString();
                 }
