@@ -65,8 +65,10 @@ public class CompanyTests
     {
         int u = Merchant(1);
         site.Exec("insert into zenravel_user_mess (uid, mess, msdate) values (@u, 'Great service', @d)", ("@u", u), ("@d", new DateTime(2024, 3, 5)));
+        site.Exec("insert into zenravel_user_mess (uid, mess, msdate) values (@u, 'Tom & Jerry <Team>', @d)", ("@u", u), ("@d", new DateTime(2024, 3, 6)));
         var r = await site.Browser().Get($"/company/feedback_{u}.html");
         Assert.Contains("2024-03-05 Great service", r.Body);
+        Assert.Contains("Tom &amp; Jerry &lt;Team&gt;", r.Body);
         Assert.Equal(1, Point(u));
     }
 

@@ -119,7 +119,7 @@
             }
           }
 
-          if (sdr2["zenravel_url"].ToString() != "") {
+          if (System.Text.RegularExpressions.Regex.IsMatch(sdr2["zenravel_url"].ToString(), "^https?://", System.Text.RegularExpressions.RegexOptions.IgnoreCase)) {
             s3_Link = sdr2["zenravel_url"].ToString();
           }
           string s3_tel="";

@@ -302,7 +302,7 @@ using System.Data;
                 {
                     tFeedMess = tMessMess;
                     tFeedMess = tFeedMess.Replace("${pDate}", Convert.ToDateTime(dr["msdate"].ToString()).ToString("yyyy-MM-dd"));
-                    tFeedMess = tFeedMess.Replace("${pContent}", dr["mess"].ToString());
+                    tFeedMess = tFeedMess.Replace("${pContent}", HttpUtility.HtmlEncode(dr["mess"].ToString()));
                     tAllMess += tFeedMess;
                 }
                 sTz = sTz.Replace(tFeedBack, tAllMess);

@@ -28,9 +28,6 @@ public partial class user_actionRevert : Page{
                     conn.Close();
                     conn.Dispose();
                     Response.End();
-                    rTmp.Close();
-                    conn.Close();
-                    conn.Dispose();
                 }
             }else{
                 Response.Write("没有这条评论");
@@ -38,9 +35,6 @@ public partial class user_actionRevert : Page{
                 conn.Close();
                 conn.Dispose();
                 Response.End();
-                rTmp.Close();
-                conn.Close();
-                conn.Dispose();
             }
         }else{
             Response.Redirect("/login/");
