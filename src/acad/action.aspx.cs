@@ -95,26 +95,26 @@ public partial class acad_action : System.Web.UI.Page {
                 if (Action_id == "" || !isIdList(Action_id)) {
                     tools.jsAdminReplace("请选择要操作的信息！", Request.ServerVariables["HTTP_REFERER"].ToString());
                 } else {
-                    string Jmess;
-                    Jmess = tools.requestForm("a");
+                    string Action_n;
+                    Action_n = tools.requestForm("a");
                     string keys;
                     SqlConnection Conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
                     Conn.Open();
-                    if (Jmess == "0") {//删除供求信息
+                    if (Action_n == "0") {//删除供求信息
                         new SqlCommand("delete zenravel_mess where id in (" + Action_id + ")", Conn).ExecuteNonQuery();
                         new SqlCommand("delete zenravel_review where mid in (" + Action_id + ")", Conn).ExecuteNonQuery();
                     }
-                    if (Jmess == "1") {//供求信息审核
+                    if (Action_n == "1") {//供求信息审核
                         new SqlCommand("update zenravel_mess set power=1 where id in (" + Action_id + ")", Conn).ExecuteNonQuery();
                     }
-                    if (Jmess == "2") {//供求信息置顶
+                    if (Action_n == "2") {//供求信息置顶
                         int day = 7;
                         if (!int.TryParse(tools.requestForm("day"), out day)) {
                             day = 7;
                         }
                         new SqlCommand("update zenravel_mess set topstate=1,topoverdate='" + DateTime.Now.AddDays(day) + "' where id in (" + Action_id + ")", Conn).ExecuteNonQuery();
                     }
-                    if (Jmess == "3") {//供求信息取消置顶
+                    if (Action_n == "3") {//供求信息取消置顶
                         SqlCommand cmd = new SqlCommand("select * from zenravel_mess where id in (" + Action_id + ")", Conn);
                         SqlDataReader rs = cmd.ExecuteReader();
                         while (rs.Read()) {
