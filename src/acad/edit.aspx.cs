@@ -75,10 +75,10 @@ public partial class acad_edit : System.Web.UI.Page
                 tbSort.Attributes.Add("onclick", "dis('msort')");
                 tbAddress.Attributes.Add("onclick", "dis('divAddress')");
 
-                int ttp = 0;
+                int parentSortId = 0;
                 // The sort box shows "parent,child" names. btEdit_Click splits this text on the
                 // comma to recover both ids.
-                tbSort.Text = tool.idToName(dr["sort"].ToString(),out ttp) + "," + tool.idToName(dr["sort1"].ToString(), out ttp);
+                tbSort.Text = tool.idToName(dr["sort"].ToString(),out parentSortId) + "," + tool.idToName(dr["sort1"].ToString(), out parentSortId);
             }
             dr.Close();
 
@@ -168,7 +168,7 @@ public partial class acad_edit : System.Web.UI.Page
         string titleval = tbTitle.Text;
         string sortval = tbSort.Text;
 
-        string[] sortIds = sortval.Split(',');
+        string[] sortNames = sortval.Split(',');
         string sortId1 = "0";
         string sortId2 = "0";
         string sortname1 = "";
@@ -176,12 +176,12 @@ public partial class acad_edit : System.Web.UI.Page
         // Sort text without a comma leaves both ids "0" and both names empty, which drops the
         // listing's category. Only the first two parts are used, and the child id is looked up
         // under the parent id.
-        if (sortIds.Length > 1)
+        if (sortNames.Length > 1)
         {
-            sortId1 = tool.nameToId(sortIds[0], "0");
-            sortId2 = tool.nameToId(sortIds[1], sortId1);
-            sortname1 = sortIds[0];
-            sortname2 = sortIds[1];
+            sortId1 = tool.nameToId(sortNames[0], "0");
+            sortId2 = tool.nameToId(sortNames[1], sortId1);
+            sortname1 = sortNames[0];
+            sortname2 = sortNames[1];
         }
 
         string contentval = tbContent.Text;
