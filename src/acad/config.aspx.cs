@@ -189,7 +189,7 @@ public partial class admin_config : System.Web.UI.Page
         string aboutval = tools.textToHtml(this.about.Value);
 
         // Contact and stat fields are trimmed and bound as parameters, which need no quote escaping.
-        string tevVal = tel.Value.Trim();
+        string telVal = tel.Value.Trim();
         string qqVal = qq.Value.Trim();
         string ipcVal = ipc.Value.Trim();
         string statVal = stat.Value.Trim();
@@ -210,7 +210,7 @@ public partial class admin_config : System.Web.UI.Page
         cmd.Parameters.AddWithValue("@sitesay", sitesayVal ?? "");
         cmd.Parameters.AddWithValue("@sitesay1", sitesay1Val ?? "");
         cmd.Parameters.AddWithValue("@about", aboutval ?? "");
-        cmd.Parameters.AddWithValue("@tel", tevVal ?? "");
+        cmd.Parameters.AddWithValue("@tel", telVal ?? "");
         cmd.Parameters.AddWithValue("@qq", qqVal ?? "");
         cmd.Parameters.AddWithValue("@ipc", ipcVal ?? "");
         cmd.Parameters.AddWithValue("@stat", statVal ?? "");
