@@ -521,11 +521,11 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
                 string Template = sr.ReadToEnd();
                 sr.Close();
 
-                string[] cityStrArray = sortTempStr.Split('|');
+                string[] sortStrArray = sortTempStr.Split('|');
                 string addressList="";
-                for (int i = 0; i < cityStrArray.Length; i++)
+                for (int i = 0; i < sortStrArray.Length; i++)
                 {
-                    string str1 = Regex.Match(cityStrArray[i], "[\\S\\s]*?[,]").ToString().Replace(",", "");
+                    string str1 = Regex.Match(sortStrArray[i], "[\\S\\s]*?[,]").ToString().Replace(",", "");
                     addressList += "<option value=\"" + str1 + "\">" + str1 + "</option>";
                 }
                 Template = Template.Replace("{addressList}", addressList).Replace("{cityStr}", sortTempStr).ToString();
