@@ -1,7 +1,7 @@
 using System.Text;
 using Xunit;
 
-// Merchant administration under /acad/vallatro/ (issue 9), as the logged-in admin.
+// Merchant administration under /acad/vallatro/, as the logged-in admin.
 [Collection("site")]
 public class VallatroTests
 {
