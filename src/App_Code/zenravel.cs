@@ -761,7 +761,7 @@ using System.Data;
         public static string tpoint(int messid)
         {
             bool tpointok = true;
-            string msjd = "";
+            string result = "";
             string mstitle = "";
             if (HttpContext.Current.Request.Cookies["qth8tpoint" + messid.ToString()] != null)
             {
@@ -796,11 +796,11 @@ using System.Data;
                             stopObjConnMsg.Close();
                             stopObjConnMsg.Dispose();
                         }
-                        msjd = "您支持的信息“" + dr["title"].ToString() + "”已经成功置顶一周，谢谢您的支持。";
+                        result = "您支持的信息“" + dr["title"].ToString() + "”已经成功置顶一周，谢谢您的支持。";
                     }
                     else
                     {
-                        msjd = "您成功支持了信息“" + dr["title"].ToString() + "”的置顶行动 ^_^";
+                        result = "您成功支持了信息“" + dr["title"].ToString() + "”的置顶行动 ^_^";
                     }
                 }
                 dr.Close();
@@ -813,8 +813,8 @@ using System.Data;
             }
             else
             {
-                msjd = "您已经支持过了，把链接发给其它的好友吧 ^_^";
+                result = "您已经支持过了，把链接发给其它的好友吧 ^_^";
             }
-            return msjd;
+            return result;
         }
     }
