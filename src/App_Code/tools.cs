@@ -324,8 +324,8 @@ public class tools
         {
             string localStr = HttpContext.Current.Request.ServerVariables["SERVER_NAME"].ToString();
             Uri referer;
-            string reverStr = Uri.TryCreate(HttpContext.Current.Request.ServerVariables["HTTP_REFERER"].ToString(), UriKind.Absolute, out referer) ? referer.Host : "";
-            if (localStr == reverStr)
+            string referStr = Uri.TryCreate(HttpContext.Current.Request.ServerVariables["HTTP_REFERER"].ToString(), UriKind.Absolute, out referer) ? referer.Host : "";
+            if (localStr == referStr)
             {
                 return true;
             }

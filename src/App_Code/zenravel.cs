@@ -563,8 +563,8 @@ using System.Data;
             {
                 string servname = HttpContext.Current.Request.ServerVariables["SERVER_NAME"].ToString();
                 Uri referer;
-                string sn = Uri.TryCreate(HttpContext.Current.Request.ServerVariables["HTTP_REFERER"].ToString(), UriKind.Absolute, out referer) ? referer.Host : "";
-                if (servname == sn)
+                string refername = Uri.TryCreate(HttpContext.Current.Request.ServerVariables["HTTP_REFERER"].ToString(), UriKind.Absolute, out referer) ? referer.Host : "";
+                if (servname == refername)
                 {
                     return true;
                 }
