@@ -45,16 +45,16 @@ using System.Data;
                     for (int i = 0; i < t2.Length - 1; i++)
                     {
                         string[] t3 = t2[i].Split('|');
-                        string t4 = "";
+                        string tClass = "";
                         if (i == 0)
                         {
-                            t4 = " class=\"fi\"";
+                            tClass = " class=\"fi\"";
                         }
                         if (i == t2.Length - 2)
                         {
-                            t4 = " class=\"ei\"";
+                            tClass = " class=\"ei\"";
                         }
-                        tWebIndex += "<li" + t4 + "><a href=\"" + t3[1] + "\">" + t3[0] + "</a></li>";
+                        tWebIndex += "<li" + tClass + "><a href=\"" + t3[1] + "\">" + t3[0] + "</a></li>";
                     }
                 }
                 sTz = sTz.Replace("${cWebIndex}", tWebIndex);
@@ -66,25 +66,25 @@ using System.Data;
                         int t2 = 0;
                         int.TryParse(System.Text.RegularExpressions.Regex.Match(t1, @"\d+").ToString(), out t2);
                         string[] t3 = dr["zenravel_sort_2"].ToString().Split(',');
-                        string t4 = "";
+                        string tList = "";
                         for (int i = 0; i < t3.Length; i++)
                         {
                             if (t2 - 1 < i && t2 != 0)
                             {
                                 break;
                             }
-                            string t5 = "";
+                            string tClass = "";
                             if (i == t3.Length - 1 || i == t2 - 1)
                             {
-                                t5 = " class=\"ei\"";
+                                tClass = " class=\"ei\"";
                             }
                             if (i == 0)
                             {
-                                t5 = " class=\"fi\"";
+                                tClass = " class=\"fi\"";
                             }
-                            t4 += "<li" + t5 + "><a href=\"/company/products_" + dr["id"].ToString() + "_" + HttpContext.Current.Server.UrlEncode(t3[i]) + "_1.html\">" + t3[i] + "</a></li>";
+                            tList += "<li" + tClass + "><a href=\"/company/products_" + dr["id"].ToString() + "_" + HttpContext.Current.Server.UrlEncode(t3[i]) + "_1.html\">" + t3[i] + "</a></li>";
                         }
-                        sTz = sTz.Replace(t1, t4);
+                        sTz = sTz.Replace(t1, tList);
                     }
                 }
                 if (dr["zenravel_sort_3"].ToString() != "")//新闻信息分类
@@ -95,25 +95,25 @@ using System.Data;
                         int t2 = 0;
                         int.TryParse(System.Text.RegularExpressions.Regex.Match(t1, @"\d+").ToString(), out t2);
                         string[] t3 = dr["zenravel_sort_3"].ToString().Split(',');
-                        string t4 = "";
+                        string tList = "";
                         for (int i = 0; i < t3.Length; i++)
                         {
                             if (t2 - 1 < i && t2 != 0)
                             {
                                 break;
                             }
-                            string t5 = "";
+                            string tClass = "";
                             if (i == t3.Length - 1 || i == t2 - 1)
                             {
-                                t5 = " class=\"ei\"";
+                                tClass = " class=\"ei\"";
                             }
                             if (i == 0)
                             {
-                                t5 = " class=\"fi\"";
+                                tClass = " class=\"fi\"";
                             }
-                            t4 += "<li" + t5 + "><a href=\"/company/news_" + dr["id"].ToString() + "_" + HttpContext.Current.Server.UrlEncode(t3[i]) + "_1.html\">" + t3[i] + "</a></li>";
+                            tList += "<li" + tClass + "><a href=\"/company/news_" + dr["id"].ToString() + "_" + HttpContext.Current.Server.UrlEncode(t3[i]) + "_1.html\">" + t3[i] + "</a></li>";
                         }
-                        sTz = sTz.Replace(t1, t4);
+                        sTz = sTz.Replace(t1, tList);
                     }
                 }
 
@@ -122,22 +122,22 @@ using System.Data;
                 {
                     string t2 = dr["zenravel_link"].ToString();
                     string[] t3 = t2.Split(',');
-                    string t4 = "";
+                    string tList = "";
                     for (int i = 0; i < t3.Length - 1; i++)
                     {
-                        string t5 = "";
+                        string tClass = "";
                         if (i == 0)
                         {
-                            t5 = " class=\"fi\"";
+                            tClass = " class=\"fi\"";
                         }
                         if (i == t3.Length - 2)
                         {
-                            t5 = " class=\"ei\"";
+                            tClass = " class=\"ei\"";
                         }
                         string[] t6 = t3[i].Split('|');
-                        t4 += "<li" + t5 + "><a href=\"" + t6[1] + "\">" + t6[0] + "</a></li>";
+                        tList += "<li" + tClass + "><a href=\"" + t6[1] + "\">" + t6[0] + "</a></li>";
                     }
-                    sTz = sTz.Replace(tLink, t4);
+                    sTz = sTz.Replace(tLink, tList);
                 }
 
                 string tTopPic = dr["zenravel_top_pic"].ToString();//公司top图片
