@@ -405,11 +405,11 @@ public class tools
 
     public static string textToHtml(string str)
     {
-        return str.Replace(Convert.ToString(' '), "&nbsp;").Replace("\r\n", "<br />").ToString();
+        return str.Replace(" ", "&nbsp;").Replace("\r\n", "<br />");
     }
     public static string htmlToText(string str)
     {
-        return Regex.Replace(str, "<br[\\s\\S]*?>", Convert.ToString("\r\n"), RegexOptions.IgnoreCase).Replace("&nbsp;", Convert.ToString(' ')).ToString();
+        return Regex.Replace(str, "<br[\\s\\S]*?>", "\r\n", RegexOptions.IgnoreCase).Replace("&nbsp;", " ");
     }
     public static string getUserSort(string uid)
     {
