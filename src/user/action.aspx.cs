@@ -79,8 +79,8 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             {
                 string top_pic = tools.requestForm("top_pic");
                 string bg_pic = tools.requestForm("bg_pic");
-                string keyswordw = tools.requestForm("sort_2").Replace("，", ",");
-                string keyswordb = tools.requestForm("sort_3").Replace("，", ",");
+                string sort_2 = tools.requestForm("sort_2").Replace("，", ",");
+                string sort_3 = tools.requestForm("sort_3").Replace("，", ",");
                 string style = tools.requestForm("style");
                 if (style == "")
                 {
@@ -93,8 +93,8 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
                 cmd.Parameters.AddWithValue("@style", style);
                 cmd.Parameters.AddWithValue("@top_pic", top_pic);
                 cmd.Parameters.AddWithValue("@bg_pic", bg_pic);
-                cmd.Parameters.AddWithValue("@sort_2", keyswordw);
-                cmd.Parameters.AddWithValue("@sort_3", keyswordb);
+                cmd.Parameters.AddWithValue("@sort_2", sort_2);
+                cmd.Parameters.AddWithValue("@sort_3", sort_3);
                 cmd.Parameters.AddWithValue("@about", content);
                 cmd.Parameters.AddWithValue("@uid", uid);
                 conn.Open();
