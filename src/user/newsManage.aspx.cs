@@ -48,37 +48,37 @@ public partial class user_newsManage : System.Web.UI.Page
             sda.Fill(ds, "mess");
                     if (ds.Tables["mess"].Rows.Count > 0)
                     {
-                        DataTable z = ds.Tables["mess"];
-                        pageCount = Convert.ToInt32(Math.Ceiling((Convert.ToDouble(z.Rows.Count) / pageSize)));
-                        int id = (p - 1) * pageSize;
+                        DataTable dt = ds.Tables["mess"];
+                        pageCount = Convert.ToInt32(Math.Ceiling((Convert.ToDouble(dt.Rows.Count) / pageSize)));
+                        int startIndex = (p - 1) * pageSize;
 
                         for (int i = 0; i < pageSize; i++)
                         {
-                            if (id + i < z.Rows.Count)
+                            if (startIndex + i < dt.Rows.Count)
                             {
                                 string tableClass = "";
                                 if (i % 2 != 0)
                                 {
                                     tableClass = "class=\"messTd\"";
                                 }
-                                string aid = z.Rows[id + i]["id"].ToString();
+                                string aid = dt.Rows[startIndex + i]["id"].ToString();
                              
                                 string sort2p = "";
-                                if (z.Rows[id + i]["sort2"].ToString() == "1")
+                                if (dt.Rows[startIndex + i]["sort2"].ToString() == "1")
                                 {
                                     sort2p = " style=\"color:#ff0000\"";
                                 }
                                 string urlPath="";
                                 if (companyIndexStyle == "0")
                                 {
-                                    urlPath = "/company/show_" + uid + "_" + z.Rows[id + i]["id"].ToString() + ".html";
+                                    urlPath = "/company/show_" + uid + "_" + dt.Rows[startIndex + i]["id"].ToString() + ".html";
                                 }
                                 else
                                 {
                                     urlPath = domainname + "/show.aspx?mid=" + aid;
                                 }
 
-                                messStr += "<tr " + tableClass + "><td>" + z.Rows[id + i]["sort"].ToString() + "</td><td" + sort2p + ">" + z.Rows[id + i]["title"].ToString() + "</td><td><a href=\"action.aspx?s=newsUp&id=" + aid + "\" title=\"上移\"><img src=\"images/up.gif\" border=\"0\" /></a>&nbsp;<a href=\"action.aspx?s=newsDown&id=" + aid + "\" title=\"下移\"><img src=\"images/down.gif\" border=\"0\" /></a></td><td class=\"operation\"><a href=\"" + urlPath + "\" target=\"_blank\">[查看]</a>&nbsp;&nbsp;<a href=\"editNews.aspx?id=" + aid + "\">[修改]</a>&nbsp;&nbsp;<a href=\"action.aspx?s=delmess&id=" + aid + "\">[删除]</a></td></tr>\n";
+                                messStr += "<tr " + tableClass + "><td>" + dt.Rows[startIndex + i]["sort"].ToString() + "</td><td" + sort2p + ">" + dt.Rows[startIndex + i]["title"].ToString() + "</td><td><a href=\"action.aspx?s=newsUp&id=" + aid + "\" title=\"上移\"><img src=\"images/up.gif\" border=\"0\" /></a>&nbsp;<a href=\"action.aspx?s=newsDown&id=" + aid + "\" title=\"下移\"><img src=\"images/down.gif\" border=\"0\" /></a></td><td class=\"operation\"><a href=\"" + urlPath + "\" target=\"_blank\">[查看]</a>&nbsp;&nbsp;<a href=\"editNews.aspx?id=" + aid + "\">[修改]</a>&nbsp;&nbsp;<a href=\"action.aspx?s=delmess&id=" + aid + "\">[删除]</a></td></tr>\n";
                             }
                             else
                             {
