@@ -86,14 +86,14 @@ public partial class user_newsManage : System.Web.UI.Page
                             }
                         }
 
-                        int j;
-                        if (p == 1) j = 1;
-                        else j = p - 1;
+                        int pre;
+                        if (p == 1) pre = 1;
+                        else pre = p - 1;
 
-                        int k;
-                        if (p >= pageCount) k = pageCount;
-                        else k = p + 1;
-                        pageStr = "共" + pageCount + "页/当前" + p + "页&nbsp;&nbsp;&nbsp;&nbsp;<a href=\"newsManage.aspx?p=1\">首页</a>&nbsp;&nbsp;&nbsp;&nbsp;<a href=\"newsManage.aspx?p=" + j + "\">上一页</a>&nbsp;&nbsp;&nbsp;&nbsp;<a href=\"newsManage.aspx?p="+k+"\">下一页</a>&nbsp;&nbsp;&nbsp;&nbsp;<a href=\"newsManage.aspx?p=" + pageCount + "\">尾页</a>";
+                        int next;
+                        if (p >= pageCount) next = pageCount;
+                        else next = p + 1;
+                        pageStr = "共" + pageCount + "页/当前" + p + "页&nbsp;&nbsp;&nbsp;&nbsp;<a href=\"newsManage.aspx?p=1\">首页</a>&nbsp;&nbsp;&nbsp;&nbsp;<a href=\"newsManage.aspx?p=" + pre + "\">上一页</a>&nbsp;&nbsp;&nbsp;&nbsp;<a href=\"newsManage.aspx?p="+next+"\">下一页</a>&nbsp;&nbsp;&nbsp;&nbsp;<a href=\"newsManage.aspx?p=" + pageCount + "\">尾页</a>";
                         
                         Response.Cookies["jump"].Value = "/user/newsManage.aspx?p=" + p;
                         Response.Cookies["jump"].Expires = DateTime.Now.AddDays(1);
