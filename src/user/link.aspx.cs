@@ -55,13 +55,13 @@ public partial class user_link : System.Web.UI.Page
                 for (int i = 0; i < myArray.Length; i++)
                 {
                     string[] sArray = myArray[i].Split('|');
-                    string com = "";
-                    string d = "";
+                    string linkName = "";
+                    string linkUrl = "";
                     if (sArray.Length > 1)
                     {
-                        com = HttpUtility.HtmlEncode(sArray[0].ToString());
-                        d = HttpUtility.HtmlEncode(sArray[1].ToString());
-                        linkTableStr += "<tr><td>" + com + "</td><td><a href=\"" + d + "\" target=\"_blank\">" + d + "</a></td><td><a href=\"action.aspx?s=linkUp&id=" + i + "\" title=\"上移\"><img src=\"images/up.gif\" border=\"0\" /></a>&nbsp;<a href=\"action.aspx?s=linkDown&id=" + i + "\" title=\"下移\"><img src=\"images/down.gif\" border=\"0\" /></a></td><td><a href=\"action.aspx?s=delLink&id=" + i + "\">删除</a></td></tr>";
+                        linkName = HttpUtility.HtmlEncode(sArray[0].ToString());
+                        linkUrl = HttpUtility.HtmlEncode(sArray[1].ToString());
+                        linkTableStr += "<tr><td>" + linkName + "</td><td><a href=\"" + linkUrl + "\" target=\"_blank\">" + linkUrl + "</a></td><td><a href=\"action.aspx?s=linkUp&id=" + i + "\" title=\"上移\"><img src=\"images/up.gif\" border=\"0\" /></a>&nbsp;<a href=\"action.aspx?s=linkDown&id=" + i + "\" title=\"下移\"><img src=\"images/down.gif\" border=\"0\" /></a></td><td><a href=\"action.aspx?s=delLink&id=" + i + "\">删除</a></td></tr>";
                     }
                 }
             }
