@@ -22,7 +22,7 @@ public partial class user_messManage : Page{
 			webinfo webObj=new webinfo();
 			sWebDomain=webObj.domain;
 			sWebName=webObj.name;
-			string webIsCopy=webObj.s7;
+			string companyIndexStyle=webObj.s7;
             //分页记录起始
             int pageNow=1;
             int.TryParse(tools.requestDate("p"),out pageNow);
@@ -61,7 +61,7 @@ public partial class user_messManage : Page{
 							redColor=" style=\"color:#ff0000\"";
 						}
 						string tmp_url="";
-                        if(webIsCopy=="0"){
+                        if(companyIndexStyle=="0"){
                             tmp_url="/company/show_"+uid+"_"+dt.Rows[tmp_count+i]["id"].ToString()+".html";
                         }else{
                             tmp_url=url_1+"/show.aspx?mid="+tmp_id;
