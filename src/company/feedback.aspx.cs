@@ -11,14 +11,14 @@ public partial class company_feedback : System.Web.UI.Page
 {
     /// <summary>
     /// Serves feedback.html for the company resolved from the domain. An empty uid writes nothing,
-    /// while "-1" or domainCn "0" redirects to tishi.htm.
+    /// while "-1" or vip "0" redirects to tishi.htm.
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
     {
         string uid;
-        string domainNet;
-        string domainCn;
-        uid = tools.domainToUid(out domainNet, out domainCn);
+        string pageStyle;
+        string vip;
+        uid = tools.domainToUid(out pageStyle, out vip);
         if (uid != "")
         {
             if (uid == "-1")
@@ -27,13 +27,13 @@ public partial class company_feedback : System.Web.UI.Page
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            if (domainCn == "0")
+            if (vip == "0")
             {
                 System.Web.HttpContext.Current.Response.Redirect("http://" + HttpContext.Current.Request.ServerVariables["server_name"].ToString()+"/tishi.htm"); 
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            string Html = template.action(uid,domainNet, "feedback.html");
+            string Html = template.action(uid,pageStyle, "feedback.html");
             Response.Write(Html);
             Response.End();
         }    

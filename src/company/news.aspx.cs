@@ -21,9 +21,9 @@ public partial class news : System.Web.UI.Page
         string s = Server.UrlEncode(tools.requestDate("s"));
         string p = tools.requestDate("p");
         string uid;
-        string domainNet;
-        string domainCn;
-        uid = tools.domainToUid(out domainNet, out domainCn);
+        string pageStyle;
+        string vip;
+        uid = tools.domainToUid(out pageStyle, out vip);
 
         if (uid != "")
         {
@@ -33,13 +33,13 @@ public partial class news : System.Web.UI.Page
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            if (domainCn == "0")
+            if (vip == "0")
             {
                 System.Web.HttpContext.Current.Response.Redirect("http://" + HttpContext.Current.Request.ServerVariables["server_name"].ToString()+"/tishi.htm"); 
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            string Html = template.action(uid,domainNet, "news.html");
+            string Html = template.action(uid,pageStyle, "news.html");
             string RegexStr;
             RegexStr = Regex.Match(Html, "<!--[^!]*?\\${cNewsList,\\d+}[^!]*?-->").ToString();
             if (RegexStr != "")
@@ -129,7 +129,7 @@ public partial class news : System.Web.UI.Page
                     // The block is reset for every row so one row's values never leak into the
                     // next.
                     GetHtml = GetHtmlTem;
-                    PicPath = "/company/template/" + domainNet + "/images/nopic.gif";
+                    PicPath = "/company/template/" + pageStyle + "/images/nopic.gif";
 
                     if (myRead["pic_path"].ToString() != "")
                     {

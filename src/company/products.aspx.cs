@@ -21,10 +21,10 @@ public partial class products : System.Web.UI.Page
         string s = Server.UrlEncode(tools.requestDate("s"));
         string p = tools.requestDate("p");
         string uid;
-        string domainNet;
+        string pageStyle;
 
-        string domainCn;
-        uid = tools.domainToUid(out domainNet, out domainCn);
+        string vip;
+        uid = tools.domainToUid(out pageStyle, out vip);
 
         if (uid != "")
         {
@@ -34,13 +34,13 @@ public partial class products : System.Web.UI.Page
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            if (domainCn == "0")
+            if (vip == "0")
             {
                 System.Web.HttpContext.Current.Response.Redirect("http://" + HttpContext.Current.Request.ServerVariables["server_name"].ToString()+"/tishi.htm"); 
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            string Html = template.action(uid, domainNet, "products.html");
+            string Html = template.action(uid, pageStyle, "products.html");
 
             string RegexStr;
             // The list block is a template comment holding ${cProductsList,N}. N sets the page
@@ -128,7 +128,7 @@ public partial class products : System.Web.UI.Page
                     // one row do not carry into the next.
                     GetHtml = GetHtmlTem;
                     // Rows without a picture fall back to the template's nopic.gif.
-                    PicPath = "/company/template/" + domainNet + "/images/nopic.gif";
+                    PicPath = "/company/template/" + pageStyle + "/images/nopic.gif";
 
                     if (myRead["pic_path"].ToString() != "")
                     {

@@ -19,16 +19,16 @@ public partial class show : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         string uid;
-        string domainNet;
-        string domainCn;
+        string pageStyle;
+        string vip;
         string ms;
         ms = tools.requestDate("mid");
-        uid = tools.domainToUid(out domainNet, out domainCn);
+        uid = tools.domainToUid(out pageStyle, out vip);
         // An empty uid means no company was resolved, and then nothing is written to the response
         // at all.
         if (uid != "")
         {
-            // Both "-1" and a domainCn of "0" send the visitor to tishi.htm on the same host
+            // Both "-1" and a vip of "0" send the visitor to tishi.htm on the same host
             // instead of rendering the page.
             if (uid == "-1")
             { 
@@ -36,13 +36,13 @@ public partial class show : System.Web.UI.Page
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            if (domainCn == "0")
+            if (vip == "0")
             {
                 System.Web.HttpContext.Current.Response.Redirect("http://" + HttpContext.Current.Request.ServerVariables["server_name"].ToString()+"/tishi.htm"); 
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            string Html = template.action(uid,domainNet, "show.html");
+            string Html = template.action(uid,pageStyle, "show.html");
             SqlConnection myConn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
             myConn.Open();
             // The item must belong to this uid as well as match the id, so an id from another
