@@ -121,7 +121,7 @@ public partial class news : System.Web.UI.Page
                 GetHtmlTem = GetHtml;
                 string PicPath;
 
-                string RetrunTmpStr;
+                string ReturnTmpStr;
                 int nn;
                 string ReplaceBackStr;
                 while (myRead.Read())
@@ -141,14 +141,14 @@ public partial class news : System.Web.UI.Page
                     GetHtml = GetHtml.Replace("${pPic}", PicPath);
                     GetHtml = GetHtml.Replace("${pPrice}", myRead["price"].ToString());
 
-                    RetrunTmpStr = Regex.Match(GetHtml, "\\$\\{pTitle,[\\d]+\\}").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(GetHtml, "\\$\\{pTitle,[\\d]+\\}").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
                         nn = 0;
 
-                        int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nn);
+                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nn);
 
                         ReplaceBackStr = myRead["title"].ToString();
                         if (nn != 0)
@@ -159,19 +159,19 @@ public partial class news : System.Web.UI.Page
                                 ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
                             }
                         }
-                        GetHtml = GetHtml.Replace(RetrunTmpStr, ReplaceBackStr);
+                        GetHtml = GetHtml.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
 
-                    RetrunTmpStr = Regex.Match(GetHtml, "\\$\\{pContent,[\\d]+\\}").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(GetHtml, "\\$\\{pContent,[\\d]+\\}").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
                         nn = 0;
 
-                        int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nn);
+                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nn);
 
                         ReplaceBackStr = myRead["content"].ToString();
                         if (nn != 0)
@@ -182,7 +182,7 @@ public partial class news : System.Web.UI.Page
                                 ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
                             }
                         }
-                        GetHtml = GetHtml.Replace(RetrunTmpStr, ReplaceBackStr);
+                        GetHtml = GetHtml.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
                     ReturnHtml = ReturnHtml + GetHtml;
                 }

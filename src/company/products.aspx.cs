@@ -119,7 +119,7 @@ public partial class products : System.Web.UI.Page
                 string GetHtmlTem;
                 GetHtmlTem = GetHtml;
                 string PicPath;
-                string RetrunTmpStr;
+                string ReturnTmpStr;
                 int nn;
                 string ReplaceBackStr;
                 while (myRead.Read())
@@ -140,12 +140,12 @@ public partial class products : System.Web.UI.Page
                     GetHtml = GetHtml.Replace("${pPic}", PicPath);
                     GetHtml = GetHtml.Replace("${pPrice}", myRead["price"].ToString());
 
-                    RetrunTmpStr = Regex.Match(GetHtml, "\\$\\{pTitle,[\\d]+\\}").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(GetHtml, "\\$\\{pTitle,[\\d]+\\}").ToString();
+                    if (ReturnTmpStr != "")
                     {
                         nn = 0;
 
-                        int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nn);
+                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nn);
 
                         ReplaceBackStr = myRead["title"].ToString();
                         if (nn != 0)
@@ -156,14 +156,14 @@ public partial class products : System.Web.UI.Page
                                 ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
                             }
                         }
-                        GetHtml = GetHtml.Replace(RetrunTmpStr, ReplaceBackStr);
+                        GetHtml = GetHtml.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
-                    RetrunTmpStr = Regex.Match(GetHtml, "\\$\\{pContent,[\\d]+\\}").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(GetHtml, "\\$\\{pContent,[\\d]+\\}").ToString();
+                    if (ReturnTmpStr != "")
                     {
                         nn = 0;
-                        int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nn);
+                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nn);
                         ReplaceBackStr = myRead["content"].ToString();
                         if (nn != 0)
                         {
@@ -173,7 +173,7 @@ public partial class products : System.Web.UI.Page
                                 ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
                             }
                         }
-                        GetHtml = GetHtml.Replace(RetrunTmpStr, ReplaceBackStr);
+                        GetHtml = GetHtml.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
                     ReturnHtml = ReturnHtml + GetHtml;
                 }

@@ -54,7 +54,7 @@ public partial class show : System.Web.UI.Page
             if (myRead.Read())
             {
 
-                string RetrunTmpStr;
+                string ReturnTmpStr;
                 string ReplaceBackStr;
                 if (myRead["pic_path"].ToString() != "")
                 {
@@ -63,13 +63,13 @@ public partial class show : System.Web.UI.Page
                     // An optional picture block is a template comment holding ${pPic1}; it is
                     // uncommented only when the item has that picture, otherwise it stays hidden
                     // as an HTML comment. [^!] means the block cannot contain a '!' character.
-                    RetrunTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic1}[^!]*?-->").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic1}[^!]*?-->").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        ReplaceBackStr = RetrunTmpStr.Replace("${pPic1}", "/" + myRead["pic_path"].ToString()).Replace("<!--", "").Replace("-->", "");
-                        Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                        ReplaceBackStr = ReturnTmpStr.Replace("${pPic1}", "/" + myRead["pic_path"].ToString()).Replace("<!--", "").Replace("-->", "");
+                        Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
@@ -80,13 +80,13 @@ public partial class show : System.Web.UI.Page
                 {
 
 
-                    RetrunTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic2}[^!]*?-->").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic2}[^!]*?-->").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        ReplaceBackStr = RetrunTmpStr.Replace("${pPic2}", "/" + myRead["pic_path1"].ToString()).Replace("<!--", "").Replace("-->", "");
-                        Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                        ReplaceBackStr = ReturnTmpStr.Replace("${pPic2}", "/" + myRead["pic_path1"].ToString()).Replace("<!--", "").Replace("-->", "");
+                        Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
@@ -97,13 +97,13 @@ public partial class show : System.Web.UI.Page
                 {
 
 
-                    RetrunTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic3}[^!]*?-->").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic3}[^!]*?-->").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        ReplaceBackStr = RetrunTmpStr.Replace("${pPic3}", "/" + myRead["pic_path2"].ToString()).Replace("<!--", "").Replace("-->", "");
-                        Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                        ReplaceBackStr = ReturnTmpStr.Replace("${pPic3}", "/" + myRead["pic_path2"].ToString()).Replace("<!--", "").Replace("-->", "");
+                        Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
@@ -115,13 +115,13 @@ public partial class show : System.Web.UI.Page
                 {
 
 
-                    RetrunTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic4}[^!]*?-->").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic4}[^!]*?-->").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        ReplaceBackStr = RetrunTmpStr.Replace("${pPic4}", "/" + myRead["pic_path3"].ToString()).Replace("<!--", "").Replace("-->", "");
-                        Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                        ReplaceBackStr = ReturnTmpStr.Replace("${pPic4}", "/" + myRead["pic_path3"].ToString()).Replace("<!--", "").Replace("-->", "");
+                        Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
@@ -133,13 +133,13 @@ public partial class show : System.Web.UI.Page
                 {
 
 
-                    RetrunTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPrice}[^!]*?-->").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPrice}[^!]*?-->").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        ReplaceBackStr = RetrunTmpStr.Replace("${pPrice}", myRead["price"].ToString()).Replace("<!--", "").Replace("-->", "");
-                        Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                        ReplaceBackStr = ReturnTmpStr.Replace("${pPrice}", myRead["price"].ToString()).Replace("<!--", "").Replace("-->", "");
+                        Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
@@ -148,13 +148,13 @@ public partial class show : System.Web.UI.Page
 
                 // ${pTitle,N} caps the title at N characters of its text (<br> and &nbsp;
                 // converted); N of 0 inserts the raw title unchanged.
-                RetrunTmpStr = Regex.Match(Html, "\\$\\{pTitle,[\\d]+\\}").ToString();
-                if (RetrunTmpStr != "")
+                ReturnTmpStr = Regex.Match(Html, "\\$\\{pTitle,[\\d]+\\}").ToString();
+                if (ReturnTmpStr != "")
                 {
                     int nnn;
                     nnn = 0;
 
-                    int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nnn);
+                    int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nnn);
 
                     ReplaceBackStr = myRead["title"].ToString();
                     if (nnn != 0)
@@ -165,17 +165,17 @@ public partial class show : System.Web.UI.Page
                             ReplaceBackStr = ReplaceBackStr.Substring(0, nnn);
                         }
                     }
-                    Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                    Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                 }
 
 
-                RetrunTmpStr = Regex.Match(Html, "\\$\\{pContent,[\\d]+\\}").ToString();
-                if (RetrunTmpStr != "")
+                ReturnTmpStr = Regex.Match(Html, "\\$\\{pContent,[\\d]+\\}").ToString();
+                if (ReturnTmpStr != "")
                 {
                     int nnnx;
                     nnnx = 0;
 
-                    int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nnnx);
+                    int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nnnx);
 
 
                     ReplaceBackStr = myRead["content"].ToString();
@@ -188,7 +188,7 @@ public partial class show : System.Web.UI.Page
                             ReplaceBackStr = ReplaceBackStr.Substring(0, nnnx);
                         }
                     }
-                    Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                    Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                 }
 
                 Html = Html.Replace("${pSort}", myRead["sort"].ToString());
