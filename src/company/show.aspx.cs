@@ -151,18 +151,18 @@ public partial class show : System.Web.UI.Page
                 ReturnTmpStr = Regex.Match(Html, "\\$\\{pTitle,[\\d]+\\}").ToString();
                 if (ReturnTmpStr != "")
                 {
-                    int nnn;
-                    nnn = 0;
+                    int titleLen;
+                    titleLen = 0;
 
-                    int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nnn);
+                    int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out titleLen);
 
                     ReplaceBackStr = myRead["title"].ToString();
-                    if (nnn != 0)
+                    if (titleLen != 0)
                     {
                         ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
-                        if (ReplaceBackStr.Length > nnn)
+                        if (ReplaceBackStr.Length > titleLen)
                         {
-                            ReplaceBackStr = ReplaceBackStr.Substring(0, nnn);
+                            ReplaceBackStr = ReplaceBackStr.Substring(0, titleLen);
                         }
                     }
                     Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
@@ -172,20 +172,20 @@ public partial class show : System.Web.UI.Page
                 ReturnTmpStr = Regex.Match(Html, "\\$\\{pContent,[\\d]+\\}").ToString();
                 if (ReturnTmpStr != "")
                 {
-                    int nnnx;
-                    nnnx = 0;
+                    int contentLen;
+                    contentLen = 0;
 
-                    int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nnnx);
+                    int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out contentLen);
 
 
                     ReplaceBackStr = myRead["content"].ToString();
-                    if (nnnx != 0)
+                    if (contentLen != 0)
                     {
                         ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
-                        if (ReplaceBackStr.Length > nnnx)
+                        if (ReplaceBackStr.Length > contentLen)
                         {
 
-                            ReplaceBackStr = ReplaceBackStr.Substring(0, nnnx);
+                            ReplaceBackStr = ReplaceBackStr.Substring(0, contentLen);
                         }
                     }
                     Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
