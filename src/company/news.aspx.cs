@@ -122,7 +122,7 @@ public partial class news : System.Web.UI.Page
                 string PicPath;
 
                 string ReturnTmpStr;
-                int nn;
+                int maxLen;
                 string ReplaceBackStr;
                 while (myRead.Read())
                 {
@@ -146,17 +146,17 @@ public partial class news : System.Web.UI.Page
                     {
 
 
-                        nn = 0;
+                        maxLen = 0;
 
-                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nn);
+                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out maxLen);
 
                         ReplaceBackStr = myRead["title"].ToString();
-                        if (nn != 0)
+                        if (maxLen != 0)
                         {
                             ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
-                            if (ReplaceBackStr.Length > nn)
+                            if (ReplaceBackStr.Length > maxLen)
                             {
-                                ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
+                                ReplaceBackStr = ReplaceBackStr.Substring(0, maxLen);
                             }
                         }
                         GetHtml = GetHtml.Replace(ReturnTmpStr, ReplaceBackStr);
@@ -169,17 +169,17 @@ public partial class news : System.Web.UI.Page
                     {
 
 
-                        nn = 0;
+                        maxLen = 0;
 
-                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nn);
+                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out maxLen);
 
                         ReplaceBackStr = myRead["content"].ToString();
-                        if (nn != 0)
+                        if (maxLen != 0)
                         {
                             ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
-                            if (ReplaceBackStr.Length > nn)
+                            if (ReplaceBackStr.Length > maxLen)
                             {
-                                ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
+                                ReplaceBackStr = ReplaceBackStr.Substring(0, maxLen);
                             }
                         }
                         GetHtml = GetHtml.Replace(ReturnTmpStr, ReplaceBackStr);

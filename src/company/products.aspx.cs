@@ -120,7 +120,7 @@ public partial class products : System.Web.UI.Page
                 GetHtmlTem = GetHtml;
                 string PicPath;
                 string ReturnTmpStr;
-                int nn;
+                int maxLen;
                 string ReplaceBackStr;
                 while (myRead.Read())
                 {
@@ -143,17 +143,17 @@ public partial class products : System.Web.UI.Page
                     ReturnTmpStr = Regex.Match(GetHtml, "\\$\\{pTitle,[\\d]+\\}").ToString();
                     if (ReturnTmpStr != "")
                     {
-                        nn = 0;
+                        maxLen = 0;
 
-                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nn);
+                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out maxLen);
 
                         ReplaceBackStr = myRead["title"].ToString();
-                        if (nn != 0)
+                        if (maxLen != 0)
                         {
                             ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
-                            if (ReplaceBackStr.Length > nn)
+                            if (ReplaceBackStr.Length > maxLen)
                             {
-                                ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
+                                ReplaceBackStr = ReplaceBackStr.Substring(0, maxLen);
                             }
                         }
                         GetHtml = GetHtml.Replace(ReturnTmpStr, ReplaceBackStr);
@@ -162,15 +162,15 @@ public partial class products : System.Web.UI.Page
                     ReturnTmpStr = Regex.Match(GetHtml, "\\$\\{pContent,[\\d]+\\}").ToString();
                     if (ReturnTmpStr != "")
                     {
-                        nn = 0;
-                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out nn);
+                        maxLen = 0;
+                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out maxLen);
                         ReplaceBackStr = myRead["content"].ToString();
-                        if (nn != 0)
+                        if (maxLen != 0)
                         {
                             ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
-                            if (ReplaceBackStr.Length > nn)
+                            if (ReplaceBackStr.Length > maxLen)
                             {
-                                ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
+                                ReplaceBackStr = ReplaceBackStr.Substring(0, maxLen);
                             }
                         }
                         GetHtml = GetHtml.Replace(ReturnTmpStr, ReplaceBackStr);
