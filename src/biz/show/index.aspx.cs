@@ -165,8 +165,7 @@ public partial class biz_show_index : System.Web.UI.Page
                     {
                         reviewSort = "<span class=\"color02\">[评论]&nbsp;</span>";
                     }
-                    string sWideTitle = sReviewMess;
-                    sReviewMess = sWideTitle + "<div class=\"reviewBox\">\n<div class=\"ipdate\">IP：" + HttpUtility.HtmlEncode(sqldr["reviewIp"].ToString()) + "&nbsp;&nbsp;日期：" + HttpUtility.HtmlEncode(sqldr["reviewDate"].ToString()) + "</div>\n" + reviewSort + HttpUtility.HtmlEncode(sqldr["reviewContent"].ToString()) + "\n<div class=\"revert\">商家回复：" + reviewRevert + "</div></div>";
+                    sReviewMess += "<div class=\"reviewBox\">\n<div class=\"ipdate\">IP：" + HttpUtility.HtmlEncode(sqldr["reviewIp"].ToString()) + "&nbsp;&nbsp;日期：" + HttpUtility.HtmlEncode(sqldr["reviewDate"].ToString()) + "</div>\n" + reviewSort + HttpUtility.HtmlEncode(sqldr["reviewContent"].ToString()) + "\n<div class=\"revert\">商家回复：" + reviewRevert + "</div></div>";
                 }
                 sqldr.Close();
                 //读类似商家
@@ -184,8 +183,7 @@ public partial class biz_show_index : System.Web.UI.Page
                     {
                         bizpic = "<img src=\"/images/nopic.gif\" border=\"0\" alt=\"没有上传图标\" />";
                     }
-                    string s2 = aboutBiz;
-                    aboutBiz = s2 + "<li><a href=\"/biz/show-" + sqldr["id"].ToString() + ".html\">" + bizpic + HttpUtility.HtmlEncode(sqldr["zenravel_name"].ToString()) + "</a></li>";
+                    aboutBiz += "<li><a href=\"/biz/show-" + sqldr["id"].ToString() + ".html\">" + bizpic + HttpUtility.HtmlEncode(sqldr["zenravel_name"].ToString()) + "</a></li>";
                 }
                 sqldr.Close();
                 sqlconn.Close();
