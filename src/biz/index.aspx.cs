@@ -142,7 +142,7 @@ public partial class biz_index : Page{
         //信息数
         int tempVipCount=0;
         //分页数
-        int tempPsgeCount=0;
+        int tempPageCount=0;
         //VIP记录在最后一页的条数
         int tempNum2=0;
         //本页VIP条数和之前跳过的VIP条数
@@ -162,25 +162,25 @@ public partial class biz_index : Page{
         
         tempNum2=tempVipCount%pageSize;
         if(tempNum2>0){
-            tempPsgeCount=tempVipCount/pageSize+1;
+            tempPageCount=tempVipCount/pageSize+1;
         }else{
-            tempPsgeCount=tempVipCount/pageSize;
+            tempPageCount=tempVipCount/pageSize;
             tempNum2=pageSize;
         }
         
         //不是vip数
         int tempNum3= pageSize-tempNum2;
         
-	    if(pageIndex<tempPsgeCount){
+	    if(pageIndex<tempPageCount){
 	        //该页全部是VIP
     	    tempNum=0;
     	    tempLastCount2=0;
     	    tempVipNum=pageSize;
     	    tempLastCount1=(pageIndex-1)*pageSize;
-	    }else if(pageIndex>tempPsgeCount){
+	    }else if(pageIndex>tempPageCount){
 		   //该页全部不是VIP
     	    tempNum=pageSize;
-    	    tempLastCount2=tempNum3+(pageIndex-tempPsgeCount-1)*pageSize;
+    	    tempLastCount2=tempNum3+(pageIndex-tempPageCount-1)*pageSize;
     	    tempVipNum=0;
     	    tempLastCount1=tempVipCount;
 	    }else{
