@@ -288,14 +288,14 @@ public partial class biz_index : Page{
         }else{
             stpage=pageIndex-6;
         }
-        int indpage;
+        int endpage;
         if(stpage+11>totalPage){
-            indpage=totalPage;
+            endpage=totalPage;
         }else{
-            indpage=stpage+11;
+            endpage=stpage+11;
         }
         pageStr="<div class=\"pageNum\"><a href=\"/biz/s"+s1+"_a"+ct+"_p1.html\">首页</a></div>";
-        for(int i=stpage;i<=indpage;i++){
+        for(int i=stpage;i<=endpage;i++){
             if(i==pageIndex){
                 pageStr+="<div class=\"pageNum pageNumCheck\"><a href=\"/biz/s"+s1+"_a"+ct+"_p"+i+".html\">"+i+"</a></div>";
             }else{
