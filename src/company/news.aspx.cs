@@ -21,9 +21,9 @@ public partial class news : System.Web.UI.Page
         string s = Server.UrlEncode(tools.requestDate("s"));
         string p = tools.requestDate("p");
         string uid;
-        string domainNet;
-        string domainCn;
-        uid = tools.domainToUid(out domainNet, out domainCn);
+        string pageStyle;
+        string vip;
+        uid = tools.domainToUid(out pageStyle, out vip);
 
         if (uid != "")
         {
@@ -33,13 +33,13 @@ public partial class news : System.Web.UI.Page
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            if (domainCn == "0")
+            if (vip == "0")
             {
                 System.Web.HttpContext.Current.Response.Redirect("http://" + HttpContext.Current.Request.ServerVariables["server_name"].ToString()+"/tishi.htm"); 
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            string Html = template.action(uid,domainNet, "news.html");
+            string Html = template.action(uid,pageStyle, "news.html");
             string RegexStr;
             RegexStr = Regex.Match(Html, "<!--[^!]*?\\${cNewsList,\\d+}[^!]*?-->").ToString();
             if (RegexStr != "")
@@ -121,15 +121,15 @@ public partial class news : System.Web.UI.Page
                 GetHtmlTem = GetHtml;
                 string PicPath;
 
-                string RetrunTmpStr;
-                int nn;
+                string ReturnTmpStr;
+                int maxLen;
                 string ReplaceBackStr;
                 while (myRead.Read())
                 {
                     // The block is reset for every row so one row's values never leak into the
                     // next.
                     GetHtml = GetHtmlTem;
-                    PicPath = "/company/template/" + domainNet + "/images/nopic.gif";
+                    PicPath = "/company/template/" + pageStyle + "/images/nopic.gif";
 
                     if (myRead["pic_path"].ToString() != "")
                     {
@@ -141,48 +141,48 @@ public partial class news : System.Web.UI.Page
                     GetHtml = GetHtml.Replace("${pPic}", PicPath);
                     GetHtml = GetHtml.Replace("${pPrice}", myRead["price"].ToString());
 
-                    RetrunTmpStr = Regex.Match(GetHtml, "\\$\\{pTitle,[\\d]+\\}").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(GetHtml, "\\$\\{pTitle,[\\d]+\\}").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        nn = 0;
+                        maxLen = 0;
 
-                        int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nn);
+                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out maxLen);
 
                         ReplaceBackStr = myRead["title"].ToString();
-                        if (nn != 0)
+                        if (maxLen != 0)
                         {
                             ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
-                            if (ReplaceBackStr.Length > nn)
+                            if (ReplaceBackStr.Length > maxLen)
                             {
-                                ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
+                                ReplaceBackStr = ReplaceBackStr.Substring(0, maxLen);
                             }
                         }
-                        GetHtml = GetHtml.Replace(RetrunTmpStr, ReplaceBackStr);
+                        GetHtml = GetHtml.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
 
-                    RetrunTmpStr = Regex.Match(GetHtml, "\\$\\{pContent,[\\d]+\\}").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(GetHtml, "\\$\\{pContent,[\\d]+\\}").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        nn = 0;
+                        maxLen = 0;
 
-                        int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nn);
+                        int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out maxLen);
 
                         ReplaceBackStr = myRead["content"].ToString();
-                        if (nn != 0)
+                        if (maxLen != 0)
                         {
                             ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
-                            if (ReplaceBackStr.Length > nn)
+                            if (ReplaceBackStr.Length > maxLen)
                             {
-                                ReplaceBackStr = ReplaceBackStr.Substring(0, nn);
+                                ReplaceBackStr = ReplaceBackStr.Substring(0, maxLen);
                             }
                         }
-                        GetHtml = GetHtml.Replace(RetrunTmpStr, ReplaceBackStr);
+                        GetHtml = GetHtml.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
                     ReturnHtml = ReturnHtml + GetHtml;
                 }

@@ -19,16 +19,16 @@ public partial class show : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         string uid;
-        string domainNet;
-        string domainCn;
+        string pageStyle;
+        string vip;
         string ms;
         ms = tools.requestDate("mid");
-        uid = tools.domainToUid(out domainNet, out domainCn);
+        uid = tools.domainToUid(out pageStyle, out vip);
         // An empty uid means no company was resolved, and then nothing is written to the response
         // at all.
         if (uid != "")
         {
-            // Both "-1" and a domainCn of "0" send the visitor to tishi.htm on the same host
+            // Both "-1" and a vip of "0" send the visitor to tishi.htm on the same host
             // instead of rendering the page.
             if (uid == "-1")
             { 
@@ -36,13 +36,13 @@ public partial class show : System.Web.UI.Page
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            if (domainCn == "0")
+            if (vip == "0")
             {
                 System.Web.HttpContext.Current.Response.Redirect("http://" + HttpContext.Current.Request.ServerVariables["server_name"].ToString()+"/tishi.htm"); 
                 System.Web.HttpContext.Current.Response.End();
                 return;
             }
-            string Html = template.action(uid,domainNet, "show.html");
+            string Html = template.action(uid,pageStyle, "show.html");
             SqlConnection myConn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
             myConn.Open();
             // The item must belong to this uid as well as match the id, so an id from another
@@ -54,7 +54,7 @@ public partial class show : System.Web.UI.Page
             if (myRead.Read())
             {
 
-                string RetrunTmpStr;
+                string ReturnTmpStr;
                 string ReplaceBackStr;
                 if (myRead["pic_path"].ToString() != "")
                 {
@@ -63,13 +63,13 @@ public partial class show : System.Web.UI.Page
                     // An optional picture block is a template comment holding ${pPic1}; it is
                     // uncommented only when the item has that picture, otherwise it stays hidden
                     // as an HTML comment. [^!] means the block cannot contain a '!' character.
-                    RetrunTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic1}[^!]*?-->").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic1}[^!]*?-->").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        ReplaceBackStr = RetrunTmpStr.Replace("${pPic1}", "/" + myRead["pic_path"].ToString()).Replace("<!--", "").Replace("-->", "");
-                        Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                        ReplaceBackStr = ReturnTmpStr.Replace("${pPic1}", "/" + myRead["pic_path"].ToString()).Replace("<!--", "").Replace("-->", "");
+                        Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
@@ -80,13 +80,13 @@ public partial class show : System.Web.UI.Page
                 {
 
 
-                    RetrunTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic2}[^!]*?-->").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic2}[^!]*?-->").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        ReplaceBackStr = RetrunTmpStr.Replace("${pPic2}", "/" + myRead["pic_path1"].ToString()).Replace("<!--", "").Replace("-->", "");
-                        Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                        ReplaceBackStr = ReturnTmpStr.Replace("${pPic2}", "/" + myRead["pic_path1"].ToString()).Replace("<!--", "").Replace("-->", "");
+                        Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
@@ -97,13 +97,13 @@ public partial class show : System.Web.UI.Page
                 {
 
 
-                    RetrunTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic3}[^!]*?-->").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic3}[^!]*?-->").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        ReplaceBackStr = RetrunTmpStr.Replace("${pPic3}", "/" + myRead["pic_path2"].ToString()).Replace("<!--", "").Replace("-->", "");
-                        Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                        ReplaceBackStr = ReturnTmpStr.Replace("${pPic3}", "/" + myRead["pic_path2"].ToString()).Replace("<!--", "").Replace("-->", "");
+                        Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
@@ -115,13 +115,13 @@ public partial class show : System.Web.UI.Page
                 {
 
 
-                    RetrunTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic4}[^!]*?-->").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPic4}[^!]*?-->").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        ReplaceBackStr = RetrunTmpStr.Replace("${pPic4}", "/" + myRead["pic_path3"].ToString()).Replace("<!--", "").Replace("-->", "");
-                        Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                        ReplaceBackStr = ReturnTmpStr.Replace("${pPic4}", "/" + myRead["pic_path3"].ToString()).Replace("<!--", "").Replace("-->", "");
+                        Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
@@ -133,13 +133,13 @@ public partial class show : System.Web.UI.Page
                 {
 
 
-                    RetrunTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPrice}[^!]*?-->").ToString();
-                    if (RetrunTmpStr != "")
+                    ReturnTmpStr = Regex.Match(Html, "<!--[^!]*?\\${pPrice}[^!]*?-->").ToString();
+                    if (ReturnTmpStr != "")
                     {
 
 
-                        ReplaceBackStr = RetrunTmpStr.Replace("${pPrice}", myRead["price"].ToString()).Replace("<!--", "").Replace("-->", "");
-                        Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                        ReplaceBackStr = ReturnTmpStr.Replace("${pPrice}", myRead["price"].ToString()).Replace("<!--", "").Replace("-->", "");
+                        Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                     }
 
 
@@ -148,47 +148,47 @@ public partial class show : System.Web.UI.Page
 
                 // ${pTitle,N} caps the title at N characters of its text (<br> and &nbsp;
                 // converted); N of 0 inserts the raw title unchanged.
-                RetrunTmpStr = Regex.Match(Html, "\\$\\{pTitle,[\\d]+\\}").ToString();
-                if (RetrunTmpStr != "")
+                ReturnTmpStr = Regex.Match(Html, "\\$\\{pTitle,[\\d]+\\}").ToString();
+                if (ReturnTmpStr != "")
                 {
-                    int nnn;
-                    nnn = 0;
+                    int titleLen;
+                    titleLen = 0;
 
-                    int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nnn);
+                    int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out titleLen);
 
                     ReplaceBackStr = myRead["title"].ToString();
-                    if (nnn != 0)
+                    if (titleLen != 0)
                     {
                         ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
-                        if (ReplaceBackStr.Length > nnn)
+                        if (ReplaceBackStr.Length > titleLen)
                         {
-                            ReplaceBackStr = ReplaceBackStr.Substring(0, nnn);
+                            ReplaceBackStr = ReplaceBackStr.Substring(0, titleLen);
                         }
                     }
-                    Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                    Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                 }
 
 
-                RetrunTmpStr = Regex.Match(Html, "\\$\\{pContent,[\\d]+\\}").ToString();
-                if (RetrunTmpStr != "")
+                ReturnTmpStr = Regex.Match(Html, "\\$\\{pContent,[\\d]+\\}").ToString();
+                if (ReturnTmpStr != "")
                 {
-                    int nnnx;
-                    nnnx = 0;
+                    int contentLen;
+                    contentLen = 0;
 
-                    int.TryParse(Regex.Match(RetrunTmpStr, "\\d+").ToString(), out nnnx);
+                    int.TryParse(Regex.Match(ReturnTmpStr, "\\d+").ToString(), out contentLen);
 
 
                     ReplaceBackStr = myRead["content"].ToString();
-                    if (nnnx != 0)
+                    if (contentLen != 0)
                     {
                         ReplaceBackStr = tools.htmlToText(ReplaceBackStr);
-                        if (ReplaceBackStr.Length > nnnx)
+                        if (ReplaceBackStr.Length > contentLen)
                         {
 
-                            ReplaceBackStr = ReplaceBackStr.Substring(0, nnnx);
+                            ReplaceBackStr = ReplaceBackStr.Substring(0, contentLen);
                         }
                     }
-                    Html = Html.Replace(RetrunTmpStr, ReplaceBackStr);
+                    Html = Html.Replace(ReturnTmpStr, ReplaceBackStr);
                 }
 
                 Html = Html.Replace("${pSort}", myRead["sort"].ToString());
