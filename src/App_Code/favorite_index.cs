@@ -19,8 +19,8 @@ public class favorite_index : System.Web.UI.Page
 	protected inc_foot foot;
     protected void Page_Load(object sender, EventArgs e)
     {
-        int i = 60;
-        int iTemp = 0;
+        int iDescLong = 60;
+        int iContactNum = 0;
         webinfo obj = new webinfo();
         string s5 = obj.city;
         sWebName = obj.name;
@@ -37,13 +37,13 @@ public class favorite_index : System.Web.UI.Page
         string[] s = skw.Split(',');
         for (int j = 0; j < s.Length && j < 100; j++)
         {
-            int skid = 0;
-            int.TryParse(s[j], out skid);
-            if (skid != 0)
+            int iInfoId = 0;
+            int.TryParse(s[j], out iInfoId);
+            if (iInfoId != 0)
             {
                 SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connstr"].ToString());
                 conn.Open();
-                SqlCommand cmd1 = new SqlCommand("select * from zenravel_mess where id=" + skid, conn);
+                SqlCommand cmd1 = new SqlCommand("select * from zenravel_mess where id=" + iInfoId, conn);
                 SqlDataReader _reader = cmd1.ExecuteReader();
 
                 if (_reader.Read())
@@ -66,8 +66,8 @@ public class favorite_index : System.Web.UI.Page
                     string _sQq = "";
                     string _sPhone = "";
                     string _RenName = "<span>联系人：</span>匿名<br />";
-                    iTemp = 0;
-                    int j1 = i;
+                    iContactNum = 0;
+                    int iContentLen = iDescLong;
                     if (_reader["name"].ToString() != "")
                     {
                         _RenName = "<span>联系人：</span>" + HttpUtility.HtmlEncode(_reader["name"].ToString()) + "<br />";
@@ -75,31 +75,31 @@ public class favorite_index : System.Web.UI.Page
 
                     if (_reader["tel"].ToString() != "")
                     {
-                        iTemp = iTemp + 1;
+                        iContactNum = iContactNum + 1;
                         _sTel = "<span>手&nbsp;&nbsp;机：</span><span onmouseover=\"fTelInfo(this,1)\" onmouseout=\"fTelInfo(this,2)\" class=\"num\">" + HttpUtility.HtmlEncode(_reader["tel"].ToString()) + "</span><br />";
                     }
                     if (_reader["qq"].ToString() != "")
                     {
-                        iTemp = iTemp + 1;
+                        iContactNum = iContactNum + 1;
                         _sQq = "<span>&nbsp;&nbsp;Q&nbsp;Q：</span><a href=\"tencent://message/?uin=" + HttpUtility.HtmlEncode(_reader["qq"].ToString()) + "&Site=" + sWebName + "&Menu=yes\"><img border=\"0\" align=\"absmiddle\" alt=\"点击这里给我发消息\" src=\"http://wpa.qq.com/pa?p=2:" + HttpUtility.HtmlEncode(_reader["qq"].ToString()) + ":41\" /></a><br />";
                     }
                     if (_reader["phone"].ToString() != "")
                     {
-                        iTemp = iTemp + 1;
+                        iContactNum = iContactNum + 1;
                         _sPhone = "<span>电&nbsp;&nbsp;话：</span><span class=\"num\">" + HttpUtility.HtmlEncode(_reader["phone"].ToString()) + "</span><br />";
                     }
-                    if (iTemp > 1)
+                    if (iContactNum > 1)
                     {
-                        j1 = 47;
+                        iContentLen = 47;
                     }
-                    if (iTemp > 2)
+                    if (iContactNum > 2)
                     {
-                        j1 = 35;
+                        iContentLen = 35;
                     }
                     string _sCon = System.Text.RegularExpressions.Regex.Replace(_reader["content"].ToString(), "<[\\s\\S]*?>", "");
-                    if (_sCon.Length > j1)
+                    if (_sCon.Length > iContentLen)
                     {
-                        _sCon = _sCon.Substring(0, j1) + "..";
+                        _sCon = _sCon.Substring(0, iContentLen) + "..";
                     }
                     if (_reader["pic"].ToString() != "")
                     {
