@@ -197,13 +197,13 @@ public partial class wap_index : System.Web.UI.Page
             for (int i = 0; i < paget3; i++)
             {
                 myreader.Read();
-                string timgSrc = "";
+                string strPrice = "";
                 if (myreader["price"].ToString() != "0")
                 {
                     if (Convert.ToDouble(myreader["price"].ToString()) < 10000)
-                        timgSrc = "&nbsp;" + myreader["price"].ToString();
+                        strPrice = "&nbsp;" + myreader["price"].ToString();
                     else
-                        timgSrc = "&nbsp;" + (Convert.ToDouble(myreader["price"].ToString()) / 10000.0) + "<span>万</span>";
+                        strPrice = "&nbsp;" + (Convert.ToDouble(myreader["price"].ToString()) / 10000.0) + "<span>万</span>";
                 }
                 string strTitle = "";
                 if (myreader["title"].ToString().Length > 16) strTitle = strTitle + HttpUtility.HtmlEncode(myreader["title"].ToString().Substring(0, 16));
@@ -224,7 +224,7 @@ public partial class wap_index : System.Web.UI.Page
                         if (myreader["qq"].ToString() != "") sQQ = "&nbsp;QQ：" + HttpUtility.HtmlEncode(myreader["qq"].ToString());
                     }
                 }
-                allMessStr += "<li><a href=\"/wap/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + strTitle + "</a><span>" + timgSrc + "</span>&nbsp<span>[顶]</span><div class=\"c\">" + teltemp + sPhone + sQQ + "&nbsp;(" + myreader["sortname"].ToString() + "/" + myreader["sortname1"].ToString() + "/" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM-dd") + ")</div></li>\n";
+                allMessStr += "<li><a href=\"/wap/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + strTitle + "</a><span>" + strPrice + "</span>&nbsp<span>[顶]</span><div class=\"c\">" + teltemp + sPhone + sQQ + "&nbsp;(" + myreader["sortname"].ToString() + "/" + myreader["sortname1"].ToString() + "/" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM-dd") + ")</div></li>\n";
             }
             myreader.Close();
         }
@@ -235,13 +235,13 @@ public partial class wap_index : System.Web.UI.Page
             SqlDataReader myreader = myCommand1.ExecuteReader();
             for (int i = paget3; myreader.Read(); i++)
             {
-                string timgSrc = "";
+                string strPrice = "";
                 if (myreader["price"].ToString() != "0")
                 {
                     if (Convert.ToDouble(myreader["price"].ToString()) < 10000)
-                        timgSrc = "&nbsp;" + myreader["price"].ToString();
+                        strPrice = "&nbsp;" + myreader["price"].ToString();
                     else
-                        timgSrc = "&nbsp;" + (Convert.ToDouble(myreader["price"].ToString()) / 10000.0) + "<span>万</span>";
+                        strPrice = "&nbsp;" + (Convert.ToDouble(myreader["price"].ToString()) / 10000.0) + "<span>万</span>";
                 }
                 string strTitle = "";
                 if (myreader["title"].ToString().Length > 16) strTitle = strTitle + HttpUtility.HtmlEncode(myreader["title"].ToString().Substring(0, 16));
@@ -262,7 +262,7 @@ public partial class wap_index : System.Web.UI.Page
                         if (myreader["qq"].ToString() != "") sQQ = "QQ：" + HttpUtility.HtmlEncode(myreader["qq"].ToString());
                     }
                 }
-                allMessStr += "<li><a href=\"/wap/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + strTitle + "</a><span>" + timgSrc + "</span><div class=\"c\">" + teltemp + sPhone + sQQ + "&nbsp;(" + myreader["sortname"].ToString() + "/" + myreader["sortname1"].ToString() + "/" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM-dd") + ")</div></li>\n";
+                allMessStr += "<li><a href=\"/wap/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + strTitle + "</a><span>" + strPrice + "</span><div class=\"c\">" + teltemp + sPhone + sQQ + "&nbsp;(" + myreader["sortname"].ToString() + "/" + myreader["sortname1"].ToString() + "/" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM-dd") + ")</div></li>\n";
             }
             myreader.Close();
         }
