@@ -23,7 +23,7 @@ public partial class wap_index : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        int j = 0, k = 0, PageSize = 20;
+        int allCount = 0, k = 0, PageSize = 20;
         webinfo myweb = new webinfo();
         string webCity = myweb.city;
         sAd = myweb.ad2;
@@ -132,56 +132,56 @@ public partial class wap_index : System.Web.UI.Page
         sReUrl = "/s" + sSort + "_a" + aSort + "_mMU_p1.html";
         string fileListName = "s" + sSort + "_a" + aSort + "_m" + mSort2 + "_";
 
-        int page = 1, pageCount = 0, page1 = 0, page2 = 0;
+        int page = 1, topPageCount = 0, topCount = 0, topOnLastPage = 0;
 
         int.TryParse(tool.requestStr("p"), out page); if (page <= 0) page = 1;
         
         myCommand1 = new SqlCommand("select count(*) from zenravel_mess where topstate>=1 and " + sqlWhere, myconn);
-        int.TryParse(myCommand1.ExecuteScalar().ToString(), out page1);
+        int.TryParse(myCommand1.ExecuteScalar().ToString(), out topCount);
         myCommand1 = new SqlCommand("select count(*) from zenravel_mess where topstate=0 and " + sqlWhere, myconn);
-        int.TryParse(myCommand1.ExecuteScalar().ToString(), out j); j = j + page1;
+        int.TryParse(myCommand1.ExecuteScalar().ToString(), out allCount); allCount = allCount + topCount;
 
-        page2 = page1 % PageSize;
-        if (page2 > 0) pageCount = page1 / PageSize + 1; else { pageCount = page1 / PageSize; page2 = PageSize; }
+        topOnLastPage = topCount % PageSize;
+        if (topOnLastPage > 0) topPageCount = topCount / PageSize + 1; else { topPageCount = topCount / PageSize; topOnLastPage = PageSize; }
 
-        int page4 = PageSize - page2;
+        int newOnLastPage = PageSize - topOnLastPage;
         
-        int paget1, paget2, paget3, paget4;
-        if (page == pageCount)
+        int newTake, newSkip, topTake, topSkip;
+        if (page == topPageCount)
         {
-            paget1 = page4;
-            paget2 = 0;
-            paget3 = page2;
-            paget4 = page1 - page2;
+            newTake = newOnLastPage;
+            newSkip = 0;
+            topTake = topOnLastPage;
+            topSkip = topCount - topOnLastPage;
         }
-        else if (page > pageCount)
+        else if (page > topPageCount)
         {
-            paget1 = PageSize;
-            paget2 = page4 + (page - pageCount - 1) * PageSize;
-            paget3 = 0;
-            paget4 = page1;
+            newTake = PageSize;
+            newSkip = newOnLastPage + (page - topPageCount - 1) * PageSize;
+            topTake = 0;
+            topSkip = topCount;
         }
         else
         {
-            paget1 = 0;
-            paget2 = 0;
-            paget3 = PageSize;
-            paget4 = (page - 1) * PageSize;
+            newTake = 0;
+            newSkip = 0;
+            topTake = PageSize;
+            topSkip = (page - 1) * PageSize;
         }
 
         string allMess1 = "";
         string allMess2 = "";
-        if (paget3 > 0) allMess2 = "select * from zenravel_mess where topstate>=1 and " + sqlWhere + " order by topstate desc,id desc";
+        if (topTake > 0) allMess2 = "select * from zenravel_mess where topstate>=1 and " + sqlWhere + " order by topstate desc,id desc";
         else allMess2 = "";
-        if (paget1 > 0)
+        if (newTake > 0)
         {
-            if (paget2 == 0) allMess1 = "select top " + paget1 + " * from zenravel_mess where topstate=0 and " + sqlWhere + " order by id desc";
+            if (newSkip == 0) allMess1 = "select top " + newTake + " * from zenravel_mess where topstate=0 and " + sqlWhere + " order by id desc";
             else
             {
-                myCommand1 = new SqlCommand("select min(id) from zenravel_mess where id in(select top " + paget2 + " id from zenravel_mess where topstate=0 and " + sqlWhere + " order by id desc)", myconn);
+                myCommand1 = new SqlCommand("select min(id) from zenravel_mess where id in(select top " + newSkip + " id from zenravel_mess where topstate=0 and " + sqlWhere + " order by id desc)", myconn);
                 string minID = myCommand1.ExecuteScalar().ToString();
                 if (minID == "") minID = "0";
-                allMess1 = "select top " + paget1 + " * from zenravel_mess where id<" + minID + " and topstate=0 and " + sqlWhere + " order by id desc";
+                allMess1 = "select top " + newTake + " * from zenravel_mess where id<" + minID + " and topstate=0 and " + sqlWhere + " order by id desc";
             }
         }
         else allMess1 = "";
@@ -189,12 +189,12 @@ public partial class wap_index : System.Web.UI.Page
         {
             myCommand1 = new SqlCommand(allMess2, myconn);
             SqlDataReader myreader = myCommand1.ExecuteReader();
-            if (paget4 > 0)
+            if (topSkip > 0)
             {
-                for (int i = 0; i < paget4; i++)
+                for (int i = 0; i < topSkip; i++)
                     myreader.Read();
             }
-            for (int i = 0; i < paget3; i++)
+            for (int i = 0; i < topTake; i++)
             {
                 myreader.Read();
                 string strPrice = "";
@@ -229,11 +229,11 @@ public partial class wap_index : System.Web.UI.Page
             myreader.Close();
         }
         
-        if (paget1 > 0)
+        if (newTake > 0)
         {
             myCommand1 = new SqlCommand(allMess1, myconn);
             SqlDataReader myreader = myCommand1.ExecuteReader();
-            for (int i = paget3; myreader.Read(); i++)
+            for (int i = topTake; myreader.Read(); i++)
             {
                 string strPrice = "";
                 if (myreader["price"].ToString() != "0")
@@ -272,8 +272,8 @@ public partial class wap_index : System.Web.UI.Page
         
         messlist.InnerHtml = allMessStr + "<div class=\"clear\"></div>";
 
-        int itempageall = j / PageSize;
-        float tempi = (float)j % (float)PageSize;
+        int itempageall = allCount / PageSize;
+        float tempi = (float)allCount % (float)PageSize;
         if (tempi > 0) itempageall = itempageall + 1;
 
         messlist.InnerHtml = allMessStr + "<div class=\"clear\"></div>";
