@@ -273,7 +273,7 @@ public partial class wap_index : System.Web.UI.Page
         messlist.InnerHtml = allMessStr + "<div class=\"clear\"></div>";
 
         int itempageall = allCount / PageSize;
-        float tempi = (float)allCount % (float)PageSize;
+        float tempi = allCount % PageSize;
         if (tempi > 0) itempageall = itempageall + 1;
 
         messlist.InnerHtml = allMessStr + "<div class=\"clear\"></div>";
