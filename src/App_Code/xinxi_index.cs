@@ -328,7 +328,7 @@ public class xinxi_index : System.Web.UI.Page
         }
 
         //推顶赋值
-        string sMTop;
+        string sMPrice;
         string allMessStr2;
         string sMPhone;
         string sMQQ;
@@ -365,16 +365,16 @@ public class xinxi_index : System.Web.UI.Page
             {
                 for (int i = 0; i < iPageMod && myreader.Read();)
                 {
-                    sMTop = "<span>面议</span>";
+                    sMPrice = "<span>面议</span>";
                     if (myreader["price"].ToString() != "0")
                     {
                         if (Convert.ToDouble(myreader["price"].ToString()) < 10000)
                         {
-                            sMTop = myreader["price"].ToString();
+                            sMPrice = myreader["price"].ToString();
                         }
                         else
                         {
-                            sMTop = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
+                            sMPrice = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
                         }
                     }
                     allMessStr2 = "[" + HtmlText(myreader["sortname"]) + "/" + HtmlText(myreader["sortname1"]) + "]<br />";
@@ -436,7 +436,7 @@ public class xinxi_index : System.Web.UI.Page
                         }
                         allMessStr += "<div class=\"messboxv10\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n"
                                + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n"
-                                + "<div class=\"boxPrice\"><strong>￥</strong>" + sMTop + "</div>\n"
+                                + "<div class=\"boxPrice\"><strong>￥</strong>" + sMPrice + "</div>\n"
                                + "<div class=\"boxContent\">" + sMContent + "</div>\n"
                                + "<div class=\"boxContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div>\n"
                                + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
@@ -448,12 +448,12 @@ public class xinxi_index : System.Web.UI.Page
                         if (myreader["topstate"].ToString() == "4")
                         {
                             i += 4;
-                            allMessStr += "<div class=\"messboxv40\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n" + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n" + "<div class=\"boxPrice\"><strong>￥</strong>" + sMTop + "</div>\n" + "<div class=\"boxContent\">" + myreader["content"].ToString() + "</div>\n" + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
+                            allMessStr += "<div class=\"messboxv40\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n" + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n" + "<div class=\"boxPrice\"><strong>￥</strong>" + sMPrice + "</div>\n" + "<div class=\"boxContent\">" + myreader["content"].ToString() + "</div>\n" + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
                         }
                         if (myreader["topstate"].ToString() == "2")
                         {
                             i += 2;
-                            allMessStr += "<div class=\"messboxv20\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n" + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n" + "<div class=\"boxPrice\"><strong>￥</strong>" + sMTop + "</div>\n" + "<div class=\"boxContent\">" + myreader["content"].ToString() + "</div>\n" + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
+                            allMessStr += "<div class=\"messboxv20\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n" + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n" + "<div class=\"boxPrice\"><strong>￥</strong>" + sMPrice + "</div>\n" + "<div class=\"boxContent\">" + myreader["content"].ToString() + "</div>\n" + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
                         }
                     }
                 }
@@ -477,16 +477,16 @@ public class xinxi_index : System.Web.UI.Page
                             i += 2;
                         }
                     }
-                    sMTop = "<span>面议</span>";
+                    sMPrice = "<span>面议</span>";
                     if (myreader["price"].ToString() != "0")
                     {
                         if (Convert.ToDouble(myreader["price"].ToString()) < 10000)
                         {
-                            sMTop = myreader["price"].ToString();
+                            sMPrice = myreader["price"].ToString();
                         }
                         else
                         {
-                            sMTop = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
+                            sMPrice = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
                         }
                     }
                     allMessStr2 = "[" + HtmlText(myreader["sortname"]) + "/" + HtmlText(myreader["sortname1"]) + "]";
@@ -531,7 +531,7 @@ public class xinxi_index : System.Web.UI.Page
                         sMContent = sMContent.Substring(0, 76) + "..";
                     }
                     sMBBS = "mblv";
-                    allMessStr += "<div class=\"" + sMBBS + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblvPic\">" + sMPic + "</div><div class=\"mblvTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a><img src=\"/images/ding.gif\" /></div><div class=\"mblvPrice\"><strong>￥</strong>" + sMTop + "</div>\n<div class=\"mblvContent\">" + sMContent + "</div><div class=\"mblvContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblvDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
+                    allMessStr += "<div class=\"" + sMBBS + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblvPic\">" + sMPic + "</div><div class=\"mblvTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a><img src=\"/images/ding.gif\" /></div><div class=\"mblvPrice\"><strong>￥</strong>" + sMPrice + "</div>\n<div class=\"mblvContent\">" + sMContent + "</div><div class=\"mblvContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblvDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
                 }
             }
             myreader.Close();
@@ -547,16 +547,16 @@ public class xinxi_index : System.Web.UI.Page
             {
                 while (myreader.Read())
                 {
-                    sMTop = "<span>面议</span>";
+                    sMPrice = "<span>面议</span>";
                     if (myreader["price"].ToString() != "0")
                     {
                         if (Convert.ToDouble(myreader["price"].ToString()) < 10000)
                         {
-                            sMTop = myreader["price"].ToString();
+                            sMPrice = myreader["price"].ToString();
                         }
                         else
                         {
-                            sMTop = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
+                            sMPrice = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
                         }
                     }
                     allMessStr2 = "[" + HtmlText(myreader["sortname"]) + "/" + HtmlText(myreader["sortname1"]) + "]<br />";
@@ -626,7 +626,7 @@ public class xinxi_index : System.Web.UI.Page
                     }
                     allMessStr += "<div class=\"" + sMBBS + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n"
                           + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n"
-                          + "<div class=\"boxPrice\"><strong>￥</strong>" + sMTop + "</div>\n"
+                          + "<div class=\"boxPrice\"><strong>￥</strong>" + sMPrice + "</div>\n"
                           + "<div class=\"boxContent\">" + sMContent + "</div>\n"
                           + "<div class=\"boxContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div>\n"
                           + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
@@ -638,16 +638,16 @@ public class xinxi_index : System.Web.UI.Page
             {
                 while (myreader.Read())
                 {
-                    sMTop = "<span>面议</span>";
+                    sMPrice = "<span>面议</span>";
                     if (myreader["price"].ToString() != "0")
                     {
                         if (Convert.ToDouble(myreader["price"].ToString()) < 10000)
                         {
-                            sMTop = myreader["price"].ToString();
+                            sMPrice = myreader["price"].ToString();
                         }
                         else
                         {
-                            sMTop = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
+                            sMPrice = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
                         }
                     }
                     allMessStr2 = "[" + HtmlText(myreader["sortname"]) + "/" + HtmlText(myreader["sortname1"]) + "]";
@@ -697,7 +697,7 @@ public class xinxi_index : System.Web.UI.Page
                     {
                         sMBBS = "mbl01";
                     }
-                    allMessStr += "<div class=\"" + sMBBS + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblPic\">" + sMPic + "</div><div class=\"mblTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div><div class=\"mblPrice\"><strong>￥</strong>" + sMTop + "</div>\n<div class=\"mblContent\">" + sMContent + "</div><div class=\"mblContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
+                    allMessStr += "<div class=\"" + sMBBS + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblPic\">" + sMPic + "</div><div class=\"mblTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div><div class=\"mblPrice\"><strong>￥</strong>" + sMPrice + "</div>\n<div class=\"mblContent\">" + sMContent + "</div><div class=\"mblContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
                     iNumRecord += 1;
                 }
             }
