@@ -40,7 +40,7 @@ public class xinxi_index : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         int iDescLong = 60;             //描述设定长度
-        int iPicNum = 0;                //联系方式数量
+        int iContactNum = 0;                //联系方式数量
         int iSortid = 0;                //保存父类编号
         int iListnum = 48;              //每页条目
         webinfo wi = new webinfo();     //获取配置信息
@@ -384,7 +384,7 @@ public class xinxi_index : System.Web.UI.Page
                         sMQQ = "";
                         sMTel = "";
                         sMName = "<span>联系人：</span>匿名<br />";
-                        iPicNum = 0;
+                        iContactNum = 0;
                         nmod = iDescLong;
                         if (myreader["name"].ToString() != "")
                         {
@@ -392,24 +392,24 @@ public class xinxi_index : System.Web.UI.Page
                         }
                         if (myreader["tel"].ToString() != "")
                         {
-                            iPicNum += 1;
+                            iContactNum += 1;
                             sMPhone = "<span>手&nbsp;&nbsp;机：</span><span onmouseover=\"fTelInfo(this,1)\" onmouseout=\"fTelInfo(this,2)\" class=\"num\">" + HtmlText(myreader["tel"]) + "</span><br />";
                         }
                         if (myreader["qq"].ToString() != "")
                         {
-                            iPicNum += 1;
+                            iContactNum += 1;
                             sMQQ = "<span>&nbsp;&nbsp;Q&nbsp;Q：</span><a href=\"tencent://message/?uin=" + HtmlText(myreader["qq"]) + "&Site=" + sWebName + "&Menu=yes\"><img border=\"0\" align=\"absmiddle\" alt=\"点击这里给我发消息\" src=\"http://wpa.qq.com/pa?p=2:" + HtmlText(myreader["qq"]) + ":41\" /></a><br />";
                         }
                         if (myreader["phone"].ToString() != "")
                         {
-                            iPicNum += 1;
+                            iContactNum += 1;
                             sMTel = "<span>电&nbsp;&nbsp;话：</span><span class=\"num\">" + HtmlText(myreader["phone"]) + "</span><br />";
                         }
-                        if (iPicNum > 1)
+                        if (iContactNum > 1)
                         {
                             nmod = iDescLong - 13;
                         }
-                        if (iPicNum > 2)
+                        if (iContactNum > 2)
                         {
                             nmod = iDescLong - 25;
                         }
@@ -507,7 +507,7 @@ public class xinxi_index : System.Web.UI.Page
                     sMQQ = "";
                     sMTel = "";
                     sMName = "<span>联系人：</span>匿名";
-                    iPicNum = 0;
+                    iContactNum = 0;
                     nmod = iDescLong;
                     if (myreader["name"].ToString() != "")
                     {
@@ -565,7 +565,7 @@ public class xinxi_index : System.Web.UI.Page
                     sMQQ = "";
                     sMTel = "";
                     sMName = "<span>联系人：</span>匿名<br />";
-                    iPicNum = 0;
+                    iContactNum = 0;
                     nmod = iDescLong;
                     if (myreader["name"].ToString() != "")
                     {
@@ -573,24 +573,24 @@ public class xinxi_index : System.Web.UI.Page
                     }
                     if (myreader["tel"].ToString() != "")
                     {
-                        iPicNum += 1;
+                        iContactNum += 1;
                         sMPhone = "<span>手&nbsp;&nbsp;机：</span><span onmouseover=\"fTelInfo(this,1)\" onmouseout=\"fTelInfo(this,2)\" class=\"num\">" + HtmlText(myreader["tel"]) + "</span><br />";
                     }
                     if (myreader["qq"].ToString() != "")
                     {
-                        iPicNum += 1;
+                        iContactNum += 1;
                         sMQQ = "<span>&nbsp;&nbsp;Q&nbsp;Q：</span><a href=\"tencent://message/?uin=" + HtmlText(myreader["qq"]) + "&Site=" + sWebName + "&Menu=yes\"><img border=\"0\" align=\"absmiddle\" alt=\"点击这里给我发消息\" src=\"http://wpa.qq.com/pa?p=2:" + HtmlText(myreader["qq"]) + ":41\" /></a><br />";
                     }
                     if (myreader["phone"].ToString() != "")
                     {
-                        iPicNum += 1;
+                        iContactNum += 1;
                         sMTel = "<span>电&nbsp;&nbsp;话：</span><span class=\"num\">" + HtmlText(myreader["phone"]) + "</span><br />";
                     }
-                    if (iPicNum > 1)
+                    if (iContactNum > 1)
                     {
                         nmod = iDescLong - 13;
                     }
-                    if (iPicNum > 2)
+                    if (iContactNum > 2)
                     {
                         nmod = iDescLong - 25;
                     }
@@ -669,7 +669,7 @@ public class xinxi_index : System.Web.UI.Page
                     sMQQ = "";
                     sMTel = "";
                     sMName = "<span>联系人：</span>匿名";
-                    iPicNum = 0;
+                    iContactNum = 0;
                     nmod = iDescLong;
                     if (myreader["name"].ToString() != "")
                     {
