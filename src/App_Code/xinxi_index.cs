@@ -333,7 +333,7 @@ public class xinxi_index : System.Web.UI.Page
         string sMPhone;
         string sMQQ;
         string sMName;
-        int nmod;
+        int iContentLen;
         string sMBBS;
         string sMTel;
         string sMContent;
@@ -385,7 +385,7 @@ public class xinxi_index : System.Web.UI.Page
                         sMTel = "";
                         sMName = "<span>联系人：</span>匿名<br />";
                         iContactNum = 0;
-                        nmod = iDescLong;
+                        iContentLen = iDescLong;
                         if (myreader["name"].ToString() != "")
                         {
                             sMName = "<span>联系人：</span>" + HtmlText(myreader["name"]) + "<br />";
@@ -407,16 +407,16 @@ public class xinxi_index : System.Web.UI.Page
                         }
                         if (iContactNum > 1)
                         {
-                            nmod = iDescLong - 13;
+                            iContentLen = iDescLong - 13;
                         }
                         if (iContactNum > 2)
                         {
-                            nmod = iDescLong - 25;
+                            iContentLen = iDescLong - 25;
                         }
                         sMContent = tools.htmlToText(myreader["content"].ToString());
-                        if (sMContent.Length > nmod)
+                        if (sMContent.Length > iContentLen)
                         {
-                            sMContent = sMContent.Substring(0, nmod) + "..";
+                            sMContent = sMContent.Substring(0, iContentLen) + "..";
                         }
                         if (myreader["pic"].ToString() != "")
                         {
@@ -508,7 +508,7 @@ public class xinxi_index : System.Web.UI.Page
                     sMTel = "";
                     sMName = "<span>联系人：</span>匿名";
                     iContactNum = 0;
-                    nmod = iDescLong;
+                    iContentLen = iDescLong;
                     if (myreader["name"].ToString() != "")
                     {
                         sMName = "<span>联系人：</span>" + HtmlText(myreader["name"]);
@@ -566,7 +566,7 @@ public class xinxi_index : System.Web.UI.Page
                     sMTel = "";
                     sMName = "<span>联系人：</span>匿名<br />";
                     iContactNum = 0;
-                    nmod = iDescLong;
+                    iContentLen = iDescLong;
                     if (myreader["name"].ToString() != "")
                     {
                         sMName = "<span>联系人：</span>" + HtmlText(myreader["name"]) + "<br />";
@@ -588,16 +588,16 @@ public class xinxi_index : System.Web.UI.Page
                     }
                     if (iContactNum > 1)
                     {
-                        nmod = iDescLong - 13;
+                        iContentLen = iDescLong - 13;
                     }
                     if (iContactNum > 2)
                     {
-                        nmod = iDescLong - 25;
+                        iContentLen = iDescLong - 25;
                     }
                     sMContent = tools.htmlToText(myreader["content"].ToString());
-                    if (sMContent.Length > nmod)
+                    if (sMContent.Length > iContentLen)
                     {
-                        sMContent = sMContent.Substring(0, nmod) + "..";
+                        sMContent = sMContent.Substring(0, iContentLen) + "..";
                     }
                     if (myreader["pic"].ToString() != "")
                     {
@@ -670,7 +670,7 @@ public class xinxi_index : System.Web.UI.Page
                     sMTel = "";
                     sMName = "<span>联系人：</span>匿名";
                     iContactNum = 0;
-                    nmod = iDescLong;
+                    iContentLen = iDescLong;
                     if (myreader["name"].ToString() != "")
                     {
                         sMName = "<span>联系人：</span>" + HtmlText(myreader["name"]);
