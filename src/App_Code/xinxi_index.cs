@@ -737,22 +737,22 @@ public class xinxi_index : System.Web.UI.Page
         {
             iEndpage = iBeginPage + 11;
         }
-        string pageisop = "<div class=\"pageNum\">第" + iNowpage + "/" + iPageNum + "页</div><div class=\"pageNum\"><a href=\"/" + sPath + "p1.html\">首页</a></div>";
+        string sPageList = "<div class=\"pageNum\">第" + iNowpage + "/" + iPageNum + "页</div><div class=\"pageNum\"><a href=\"/" + sPath + "p1.html\">首页</a></div>";
         for (int i = iBeginPage; i <= iEndpage; i++)
         {
             if (i == iNowpage)
             {
-                pageisop += "<div class=\"pageNum check\"><a href=\"/" + sPath + "p" + i + ".html\">" + i + "</a></div>";
+                sPageList += "<div class=\"pageNum check\"><a href=\"/" + sPath + "p" + i + ".html\">" + i + "</a></div>";
             }
             else
             {
-                pageisop += "<div class=\"pageNum\"><a href=\"/" + sPath + "p" + i + ".html\">" + i + "</a></div>";
+                sPageList += "<div class=\"pageNum\"><a href=\"/" + sPath + "p" + i + ".html\">" + i + "</a></div>";
             }
         }
-        pageisop += "<div class=\"pageNum\"><a href=\"/" + sPath + "p" + iPageNum + ".html\">尾页</a></div>";
+        sPageList += "<div class=\"pageNum\"><a href=\"/" + sPath + "p" + iPageNum + ".html\">尾页</a></div>";
 
-        pagelist.InnerHtml = pageisop;
-        pagelist1.InnerHtml = pageisop;
+        pagelist.InnerHtml = sPageList;
+        pagelist1.InnerHtml = sPageList;
 
         con.Close();
         con.Dispose();
