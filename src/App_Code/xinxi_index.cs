@@ -334,7 +334,7 @@ public class xinxi_index : System.Web.UI.Page
         string sMQQ;
         string sMName;
         int iContentLen;
-        string sMBBS;
+        string sMClass;
         string sMTel;
         string sMContent;
         string sMPic;
@@ -530,8 +530,8 @@ public class xinxi_index : System.Web.UI.Page
                     {
                         sMContent = sMContent.Substring(0, 76) + "..";
                     }
-                    sMBBS = "mblv";
-                    allMessStr += "<div class=\"" + sMBBS + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblvPic\">" + sMPic + "</div><div class=\"mblvTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a><img src=\"/images/ding.gif\" /></div><div class=\"mblvPrice\"><strong>￥</strong>" + sMPrice + "</div>\n<div class=\"mblvContent\">" + sMContent + "</div><div class=\"mblvContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblvDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
+                    sMClass = "mblv";
+                    allMessStr += "<div class=\"" + sMClass + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblvPic\">" + sMPic + "</div><div class=\"mblvTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a><img src=\"/images/ding.gif\" /></div><div class=\"mblvPrice\"><strong>￥</strong>" + sMPrice + "</div>\n<div class=\"mblvContent\">" + sMContent + "</div><div class=\"mblvContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblvDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
                 }
             }
             myreader.Close();
@@ -560,7 +560,7 @@ public class xinxi_index : System.Web.UI.Page
                         }
                     }
                     allMessStr2 = "[" + HtmlText(myreader["sortname"]) + "/" + HtmlText(myreader["sortname1"]) + "]<br />";
-                    sMBBS = "messbox";
+                    sMClass = "messbox";
                     sMPhone = "";
                     sMQQ = "";
                     sMTel = "";
@@ -618,13 +618,13 @@ public class xinxi_index : System.Web.UI.Page
                     }
                     if ((iNumRecord / 4) % 2 != 1)
                     {
-                        sMBBS = "messbox10";
+                        sMClass = "messbox10";
                     }
                     else
                     {
-                        sMBBS = "messbox11";
+                        sMClass = "messbox11";
                     }
-                    allMessStr += "<div class=\"" + sMBBS + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n"
+                    allMessStr += "<div class=\"" + sMClass + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n"
                           + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n"
                           + "<div class=\"boxPrice\"><strong>￥</strong>" + sMPrice + "</div>\n"
                           + "<div class=\"boxContent\">" + sMContent + "</div>\n"
@@ -692,12 +692,12 @@ public class xinxi_index : System.Web.UI.Page
                     {
                         sMContent = sMContent.Substring(0, 76) + "..";
                     }
-                    sMBBS = "mbl";
+                    sMClass = "mbl";
                     if (iNumRecord % 2 == 1)
                     {
-                        sMBBS = "mbl01";
+                        sMClass = "mbl01";
                     }
-                    allMessStr += "<div class=\"" + sMBBS + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblPic\">" + sMPic + "</div><div class=\"mblTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div><div class=\"mblPrice\"><strong>￥</strong>" + sMPrice + "</div>\n<div class=\"mblContent\">" + sMContent + "</div><div class=\"mblContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
+                    allMessStr += "<div class=\"" + sMClass + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblPic\">" + sMPic + "</div><div class=\"mblTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div><div class=\"mblPrice\"><strong>￥</strong>" + sMPrice + "</div>\n<div class=\"mblContent\">" + sMContent + "</div><div class=\"mblContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
                     iNumRecord += 1;
                 }
             }
