@@ -50,11 +50,11 @@
       string s5 = thiswebinfo.s5;//s5，0表示开启开关
       string s7 = thiswebinfo.s7;//s7，0表示开启开关
       link.InnerHtml = thiswebinfo.link;
-      int iFtype=0;
+      int iMessId=0;
       if(Request.QueryString!=null){
-        int.TryParse(Request.QueryString.ToString(), out iFtype);
-        if(iFtype>0){
-          string a=tool.tpoint((iFtype));
+        int.TryParse(Request.QueryString.ToString(), out iMessId);
+        if(iMessId>0){
+          string a=tool.tpoint(iMessId);
           if (a!=""){
             a+="\\n"+sWebName+"(www."+sWebDomain+")";
             sJS="alert(\""+a+"\")";
