@@ -31,19 +31,19 @@ public class tishi_index : System.Web.UI.Page, IRequiresSessionState
         switch (tishireason)
         {
             case "NoChecked":
-                Response.Write(qTemplate.Ac("NoChecked.html"));
+                Response.Write(qTemplate.Fill("NoChecked.html"));
                 break;
             case "DutyFree":
-                Response.Write(qTemplate.Ac("DutyFree.html"));
+                Response.Write(qTemplate.Fill("DutyFree.html"));
                 break;
             case "Vip":
-                Response.Write(qTemplate.Ac("Vip.html"));
+                Response.Write(qTemplate.Fill("Vip.html"));
                 break;
             case "NotFound":
                 // Set before writing so the not-found notice still goes out with a 404 status
                 // rather than 200.
                 Response.Status = "404 Not Found";
-                Response.Write(qTemplate.Ac("NotFound.html"));
+                Response.Write(qTemplate.Fill("NotFound.html"));
                 break;
         }
 
@@ -61,7 +61,7 @@ public class qTemplate
     /// 替换模板
     /// </summary>
     /// <param name="sTemplateName">模板名称</param>
-    public static string Ac(string sTemplateName)
+    public static string Fill(string sTemplateName)
     {
         webinfo webInfo = new webinfo();
         String tishi = "/template/" + sTemplateName;
