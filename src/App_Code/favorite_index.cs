@@ -138,7 +138,7 @@ public class favorite_index : System.Web.UI.Page
     {
         get
         {
-            return ((System.Web.HttpApplication)(this.Context.ApplicationInstance));
+            return this.Context.ApplicationInstance;
         }
     }
 

@@ -180,7 +180,7 @@ public class wap_info : System.Web.UI.Page
     {
         get
         {
-            return ((System.Web.HttpApplication)(this.Context.ApplicationInstance));
+            return this.Context.ApplicationInstance;
         }
     }
 
