@@ -40,7 +40,7 @@ public class xinxi_index : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         int iDescLong = 60;             //描述设定长度
-        int iPicNum = 0;                //联系方式数量
+        int iContactNum = 0;                //联系方式数量
         int iSortid = 0;                //保存父类编号
         int iListnum = 48;              //每页条目
         webinfo wi = new webinfo();     //获取配置信息
@@ -328,13 +328,13 @@ public class xinxi_index : System.Web.UI.Page
         }
 
         //推顶赋值
-        string sMTop;
+        string sMPrice;
         string allMessStr2;
         string sMPhone;
         string sMQQ;
         string sMName;
-        int nmod;
-        string sMBBS;
+        int iContentLen;
+        string sMClass;
         string sMTel;
         string sMContent;
         string sMPic;
@@ -365,16 +365,16 @@ public class xinxi_index : System.Web.UI.Page
             {
                 for (int i = 0; i < iPageMod && myreader.Read();)
                 {
-                    sMTop = "<span>面议</span>";
+                    sMPrice = "<span>面议</span>";
                     if (myreader["price"].ToString() != "0")
                     {
                         if (Convert.ToDouble(myreader["price"].ToString()) < 10000)
                         {
-                            sMTop = myreader["price"].ToString();
+                            sMPrice = myreader["price"].ToString();
                         }
                         else
                         {
-                            sMTop = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
+                            sMPrice = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
                         }
                     }
                     allMessStr2 = "[" + HtmlText(myreader["sortname"]) + "/" + HtmlText(myreader["sortname1"]) + "]<br />";
@@ -384,39 +384,39 @@ public class xinxi_index : System.Web.UI.Page
                         sMQQ = "";
                         sMTel = "";
                         sMName = "<span>联系人：</span>匿名<br />";
-                        iPicNum = 0;
-                        nmod = iDescLong;
+                        iContactNum = 0;
+                        iContentLen = iDescLong;
                         if (myreader["name"].ToString() != "")
                         {
                             sMName = "<span>联系人：</span>" + HtmlText(myreader["name"]) + "<br />";
                         }
                         if (myreader["tel"].ToString() != "")
                         {
-                            iPicNum += 1;
+                            iContactNum += 1;
                             sMPhone = "<span>手&nbsp;&nbsp;机：</span><span onmouseover=\"fTelInfo(this,1)\" onmouseout=\"fTelInfo(this,2)\" class=\"num\">" + HtmlText(myreader["tel"]) + "</span><br />";
                         }
                         if (myreader["qq"].ToString() != "")
                         {
-                            iPicNum += 1;
+                            iContactNum += 1;
                             sMQQ = "<span>&nbsp;&nbsp;Q&nbsp;Q：</span><a href=\"tencent://message/?uin=" + HtmlText(myreader["qq"]) + "&Site=" + sWebName + "&Menu=yes\"><img border=\"0\" align=\"absmiddle\" alt=\"点击这里给我发消息\" src=\"http://wpa.qq.com/pa?p=2:" + HtmlText(myreader["qq"]) + ":41\" /></a><br />";
                         }
                         if (myreader["phone"].ToString() != "")
                         {
-                            iPicNum += 1;
+                            iContactNum += 1;
                             sMTel = "<span>电&nbsp;&nbsp;话：</span><span class=\"num\">" + HtmlText(myreader["phone"]) + "</span><br />";
                         }
-                        if (iPicNum > 1)
+                        if (iContactNum > 1)
                         {
-                            nmod = iDescLong - 13;
+                            iContentLen = iDescLong - 13;
                         }
-                        if (iPicNum > 2)
+                        if (iContactNum > 2)
                         {
-                            nmod = iDescLong - 25;
+                            iContentLen = iDescLong - 25;
                         }
                         sMContent = tools.htmlToText(myreader["content"].ToString());
-                        if (sMContent.Length > nmod)
+                        if (sMContent.Length > iContentLen)
                         {
-                            sMContent = sMContent.Substring(0, nmod) + "..";
+                            sMContent = sMContent.Substring(0, iContentLen) + "..";
                         }
                         if (myreader["pic"].ToString() != "")
                         {
@@ -436,7 +436,7 @@ public class xinxi_index : System.Web.UI.Page
                         }
                         allMessStr += "<div class=\"messboxv10\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n"
                                + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n"
-                                + "<div class=\"boxPrice\"><strong>￥</strong>" + sMTop + "</div>\n"
+                                + "<div class=\"boxPrice\"><strong>￥</strong>" + sMPrice + "</div>\n"
                                + "<div class=\"boxContent\">" + sMContent + "</div>\n"
                                + "<div class=\"boxContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div>\n"
                                + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
@@ -448,12 +448,12 @@ public class xinxi_index : System.Web.UI.Page
                         if (myreader["topstate"].ToString() == "4")
                         {
                             i += 4;
-                            allMessStr += "<div class=\"messboxv40\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n" + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n" + "<div class=\"boxPrice\"><strong>￥</strong>" + sMTop + "</div>\n" + "<div class=\"boxContent\">" + myreader["content"].ToString() + "</div>\n" + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
+                            allMessStr += "<div class=\"messboxv40\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n" + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n" + "<div class=\"boxPrice\"><strong>￥</strong>" + sMPrice + "</div>\n" + "<div class=\"boxContent\">" + myreader["content"].ToString() + "</div>\n" + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
                         }
                         if (myreader["topstate"].ToString() == "2")
                         {
                             i += 2;
-                            allMessStr += "<div class=\"messboxv20\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n" + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n" + "<div class=\"boxPrice\"><strong>￥</strong>" + sMTop + "</div>\n" + "<div class=\"boxContent\">" + myreader["content"].ToString() + "</div>\n" + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
+                            allMessStr += "<div class=\"messboxv20\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n" + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n" + "<div class=\"boxPrice\"><strong>￥</strong>" + sMPrice + "</div>\n" + "<div class=\"boxContent\">" + myreader["content"].ToString() + "</div>\n" + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
                         }
                     }
                 }
@@ -477,16 +477,16 @@ public class xinxi_index : System.Web.UI.Page
                             i += 2;
                         }
                     }
-                    sMTop = "<span>面议</span>";
+                    sMPrice = "<span>面议</span>";
                     if (myreader["price"].ToString() != "0")
                     {
                         if (Convert.ToDouble(myreader["price"].ToString()) < 10000)
                         {
-                            sMTop = myreader["price"].ToString();
+                            sMPrice = myreader["price"].ToString();
                         }
                         else
                         {
-                            sMTop = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
+                            sMPrice = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
                         }
                     }
                     allMessStr2 = "[" + HtmlText(myreader["sortname"]) + "/" + HtmlText(myreader["sortname1"]) + "]";
@@ -507,8 +507,8 @@ public class xinxi_index : System.Web.UI.Page
                     sMQQ = "";
                     sMTel = "";
                     sMName = "<span>联系人：</span>匿名";
-                    iPicNum = 0;
-                    nmod = iDescLong;
+                    iContactNum = 0;
+                    iContentLen = iDescLong;
                     if (myreader["name"].ToString() != "")
                     {
                         sMName = "<span>联系人：</span>" + HtmlText(myreader["name"]);
@@ -530,8 +530,8 @@ public class xinxi_index : System.Web.UI.Page
                     {
                         sMContent = sMContent.Substring(0, 76) + "..";
                     }
-                    sMBBS = "mblv";
-                    allMessStr += "<div class=\"" + sMBBS + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblvPic\">" + sMPic + "</div><div class=\"mblvTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a><img src=\"/images/ding.gif\" /></div><div class=\"mblvPrice\"><strong>￥</strong>" + sMTop + "</div>\n<div class=\"mblvContent\">" + sMContent + "</div><div class=\"mblvContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblvDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
+                    sMClass = "mblv";
+                    allMessStr += "<div class=\"" + sMClass + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblvPic\">" + sMPic + "</div><div class=\"mblvTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a><img src=\"/images/ding.gif\" /></div><div class=\"mblvPrice\"><strong>￥</strong>" + sMPrice + "</div>\n<div class=\"mblvContent\">" + sMContent + "</div><div class=\"mblvContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblvDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
                 }
             }
             myreader.Close();
@@ -547,57 +547,57 @@ public class xinxi_index : System.Web.UI.Page
             {
                 while (myreader.Read())
                 {
-                    sMTop = "<span>面议</span>";
+                    sMPrice = "<span>面议</span>";
                     if (myreader["price"].ToString() != "0")
                     {
                         if (Convert.ToDouble(myreader["price"].ToString()) < 10000)
                         {
-                            sMTop = myreader["price"].ToString();
+                            sMPrice = myreader["price"].ToString();
                         }
                         else
                         {
-                            sMTop = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
+                            sMPrice = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
                         }
                     }
                     allMessStr2 = "[" + HtmlText(myreader["sortname"]) + "/" + HtmlText(myreader["sortname1"]) + "]<br />";
-                    sMBBS = "messbox";
+                    sMClass = "messbox";
                     sMPhone = "";
                     sMQQ = "";
                     sMTel = "";
                     sMName = "<span>联系人：</span>匿名<br />";
-                    iPicNum = 0;
-                    nmod = iDescLong;
+                    iContactNum = 0;
+                    iContentLen = iDescLong;
                     if (myreader["name"].ToString() != "")
                     {
                         sMName = "<span>联系人：</span>" + HtmlText(myreader["name"]) + "<br />";
                     }
                     if (myreader["tel"].ToString() != "")
                     {
-                        iPicNum += 1;
+                        iContactNum += 1;
                         sMPhone = "<span>手&nbsp;&nbsp;机：</span><span onmouseover=\"fTelInfo(this,1)\" onmouseout=\"fTelInfo(this,2)\" class=\"num\">" + HtmlText(myreader["tel"]) + "</span><br />";
                     }
                     if (myreader["qq"].ToString() != "")
                     {
-                        iPicNum += 1;
+                        iContactNum += 1;
                         sMQQ = "<span>&nbsp;&nbsp;Q&nbsp;Q：</span><a href=\"tencent://message/?uin=" + HtmlText(myreader["qq"]) + "&Site=" + sWebName + "&Menu=yes\"><img border=\"0\" align=\"absmiddle\" alt=\"点击这里给我发消息\" src=\"http://wpa.qq.com/pa?p=2:" + HtmlText(myreader["qq"]) + ":41\" /></a><br />";
                     }
                     if (myreader["phone"].ToString() != "")
                     {
-                        iPicNum += 1;
+                        iContactNum += 1;
                         sMTel = "<span>电&nbsp;&nbsp;话：</span><span class=\"num\">" + HtmlText(myreader["phone"]) + "</span><br />";
                     }
-                    if (iPicNum > 1)
+                    if (iContactNum > 1)
                     {
-                        nmod = iDescLong - 13;
+                        iContentLen = iDescLong - 13;
                     }
-                    if (iPicNum > 2)
+                    if (iContactNum > 2)
                     {
-                        nmod = iDescLong - 25;
+                        iContentLen = iDescLong - 25;
                     }
                     sMContent = tools.htmlToText(myreader["content"].ToString());
-                    if (sMContent.Length > nmod)
+                    if (sMContent.Length > iContentLen)
                     {
-                        sMContent = sMContent.Substring(0, nmod) + "..";
+                        sMContent = sMContent.Substring(0, iContentLen) + "..";
                     }
                     if (myreader["pic"].ToString() != "")
                     {
@@ -618,15 +618,15 @@ public class xinxi_index : System.Web.UI.Page
                     }
                     if ((iNumRecord / 4) % 2 != 1)
                     {
-                        sMBBS = "messbox10";
+                        sMClass = "messbox10";
                     }
                     else
                     {
-                        sMBBS = "messbox11";
+                        sMClass = "messbox11";
                     }
-                    allMessStr += "<div class=\"" + sMBBS + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n"
+                    allMessStr += "<div class=\"" + sMClass + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\">\n"
                           + "<div class=\"boxTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div>\n"
-                          + "<div class=\"boxPrice\"><strong>￥</strong>" + sMTop + "</div>\n"
+                          + "<div class=\"boxPrice\"><strong>￥</strong>" + sMPrice + "</div>\n"
                           + "<div class=\"boxContent\">" + sMContent + "</div>\n"
                           + "<div class=\"boxContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div>\n"
                           + "<div class=\"boxDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
@@ -638,16 +638,16 @@ public class xinxi_index : System.Web.UI.Page
             {
                 while (myreader.Read())
                 {
-                    sMTop = "<span>面议</span>";
+                    sMPrice = "<span>面议</span>";
                     if (myreader["price"].ToString() != "0")
                     {
                         if (Convert.ToDouble(myreader["price"].ToString()) < 10000)
                         {
-                            sMTop = myreader["price"].ToString();
+                            sMPrice = myreader["price"].ToString();
                         }
                         else
                         {
-                            sMTop = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
+                            sMPrice = (Convert.ToDouble(myreader["price"].ToString()) / 10000) + "<span>万</span>";
                         }
                     }
                     allMessStr2 = "[" + HtmlText(myreader["sortname"]) + "/" + HtmlText(myreader["sortname1"]) + "]";
@@ -669,8 +669,8 @@ public class xinxi_index : System.Web.UI.Page
                     sMQQ = "";
                     sMTel = "";
                     sMName = "<span>联系人：</span>匿名";
-                    iPicNum = 0;
-                    nmod = iDescLong;
+                    iContactNum = 0;
+                    iContentLen = iDescLong;
                     if (myreader["name"].ToString() != "")
                     {
                         sMName = "<span>联系人：</span>" + HtmlText(myreader["name"]);
@@ -692,12 +692,12 @@ public class xinxi_index : System.Web.UI.Page
                     {
                         sMContent = sMContent.Substring(0, 76) + "..";
                     }
-                    sMBBS = "mbl";
+                    sMClass = "mbl";
                     if (iNumRecord % 2 == 1)
                     {
-                        sMBBS = "mbl01";
+                        sMClass = "mbl01";
                     }
-                    allMessStr += "<div class=\"" + sMBBS + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblPic\">" + sMPic + "</div><div class=\"mblTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div><div class=\"mblPrice\"><strong>￥</strong>" + sMTop + "</div>\n<div class=\"mblContent\">" + sMContent + "</div><div class=\"mblContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
+                    allMessStr += "<div class=\"" + sMClass + "\" ondblclick=\"fInfoFav('" + myreader["id"].ToString() + "')\"><div class=\"mblPic\">" + sMPic + "</div><div class=\"mblTitle\"><a href=\"/" + myreader["id"].ToString() + ".html\" target=\"_blank\">" + allMessStr2 + "</a></div><div class=\"mblPrice\"><strong>￥</strong>" + sMPrice + "</div>\n<div class=\"mblContent\">" + sMContent + "</div><div class=\"mblContact\">" + sMName + sMPhone + sMTel + sMQQ + "</div><div class=\"mblDate\">" + Convert.ToDateTime(myreader["date"].ToString()).ToString("MM月dd") + "/评论" + myreader["comment"].ToString() + "/<a href=\"/delinfo/index.aspx?id=" + myreader["id"].ToString() + "\" target=\"_blank\">删除</a></div></div>\n";
                     iNumRecord += 1;
                 }
             }
@@ -737,22 +737,22 @@ public class xinxi_index : System.Web.UI.Page
         {
             iEndpage = iBeginPage + 11;
         }
-        string pageisop = "<div class=\"pageNum\">第" + iNowpage + "/" + iPageNum + "页</div><div class=\"pageNum\"><a href=\"/" + sPath + "p1.html\">首页</a></div>";
+        string sPageList = "<div class=\"pageNum\">第" + iNowpage + "/" + iPageNum + "页</div><div class=\"pageNum\"><a href=\"/" + sPath + "p1.html\">首页</a></div>";
         for (int i = iBeginPage; i <= iEndpage; i++)
         {
             if (i == iNowpage)
             {
-                pageisop += "<div class=\"pageNum check\"><a href=\"/" + sPath + "p" + i + ".html\">" + i + "</a></div>";
+                sPageList += "<div class=\"pageNum check\"><a href=\"/" + sPath + "p" + i + ".html\">" + i + "</a></div>";
             }
             else
             {
-                pageisop += "<div class=\"pageNum\"><a href=\"/" + sPath + "p" + i + ".html\">" + i + "</a></div>";
+                sPageList += "<div class=\"pageNum\"><a href=\"/" + sPath + "p" + i + ".html\">" + i + "</a></div>";
             }
         }
-        pageisop += "<div class=\"pageNum\"><a href=\"/" + sPath + "p" + iPageNum + ".html\">尾页</a></div>";
+        sPageList += "<div class=\"pageNum\"><a href=\"/" + sPath + "p" + iPageNum + ".html\">尾页</a></div>";
 
-        pagelist.InnerHtml = pageisop;
-        pagelist1.InnerHtml = pageisop;
+        pagelist.InnerHtml = sPageList;
+        pagelist1.InnerHtml = sPageList;
 
         con.Close();
         con.Dispose();
