@@ -94,7 +94,7 @@
             }
             //2018-10-25动态表单测试部分
             sRandom=Discern.Next().ToString();
-            sSort=tools.requestDate("s");//从何处跳转而来
+            sSort=tools.requestQueryString("s");//从何处跳转而来
             if (sSort==""){
                 Response.Redirect("postsort.aspx");
             }else{

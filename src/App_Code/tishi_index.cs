@@ -24,7 +24,7 @@ public class tishi_index : System.Web.UI.Page, IRequiresSessionState
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        string tishireason = tools.requestDate("s");
+        string tishireason = tools.requestQueryString("s");
 
         // Only these four exact, case-sensitive values write a page; any other value, or none,
         // sends an empty response with the default status.

@@ -112,7 +112,7 @@ public class tools
     /// </summary>
     /// <param name="str">值</param>
     /// <returns></returns>
-    public static string requestDate(string str)
+    public static string requestQueryString(string str)
     {
         if (HttpContext.Current.Request.QueryString[str] != null)
         {
@@ -499,7 +499,7 @@ public class tools
     public static string domainToUid(out string pageStyle, out string power)
     {
         string uidStr = "";
-        uidStr = requestDate("u");
+        uidStr = requestQueryString("u");
         pageStyle = "0";
         power = "1";
         if (uidStr == "")

@@ -55,11 +55,11 @@ public partial class acad_action : System.Web.UI.Page {
                 Action_id = tools.requestForm("id");
                 if (Action_n == "")
                 {
-                    Action_n = tools.requestDate("a");
+                    Action_n = tools.requestQueryString("a");
                 }
                 if (Action_id == "")
                 {
-                    Action_id = tools.requestDate("id");
+                    Action_id = tools.requestQueryString("id");
                 }
                 if (Action_id == "" || !isIdList(Action_id)) {
                     tools.jsAdminReplace("请选择要操作的关键词！", Request.ServerVariables["HTTP_REFERER"].ToString());
@@ -198,7 +198,7 @@ public partial class acad_action : System.Web.UI.Page {
 
             if (Action == "citydel") {//地区删除
                 string Id_n;
-                Id_n = tools.requestDate("id");
+                Id_n = tools.requestQueryString("id");
 
                 //创建数据库链接对象
                 SqlConnection Conn;
@@ -225,7 +225,7 @@ public partial class acad_action : System.Web.UI.Page {
 
             if (Action == "cityup") {//地区向上排序
                 string Id_n;
-                Id_n = tools.requestDate("id");
+                Id_n = tools.requestQueryString("id");
 
                 //变量：地区排序
                 string Cid, Cor, Cid2, Cor2, Ctop;
@@ -275,7 +275,7 @@ public partial class acad_action : System.Web.UI.Page {
 
             if (Action == "citydown") {//地区向下排序
                 string Id_n;
-                Id_n = tools.requestDate("id");
+                Id_n = tools.requestQueryString("id");
 
                 //变量：地区排序
                 string Cid, Cor, Cid2, Cor2, Ctop;
@@ -383,7 +383,7 @@ public partial class acad_action : System.Web.UI.Page {
 
             if (Action == "sortdel") {//分类删除
                 string Id_n;
-                Id_n = tools.requestDate("id");
+                Id_n = tools.requestQueryString("id");
 
                 //创建数据库链接对象
                 SqlConnection Conn;
@@ -410,7 +410,7 @@ public partial class acad_action : System.Web.UI.Page {
 
             if (Action == "sortup") {//分类向上排序
                 string Id_n;
-                Id_n = tools.requestDate("id");
+                Id_n = tools.requestQueryString("id");
 
                 //变量：栏目排序
                 string Cid, Cor, Cid2, Cor2, Ctop;
@@ -460,7 +460,7 @@ public partial class acad_action : System.Web.UI.Page {
 
             if (Action == "sortdown") {//分类向下排序
                 string Id_n;
-                Id_n = tools.requestDate("id");
+                Id_n = tools.requestQueryString("id");
 
                 //变量：栏目排序
                 string Cid, Cor, Cid2, Cor2, Ctop;
@@ -568,7 +568,7 @@ public partial class acad_action : System.Web.UI.Page {
 
             if (Action == "bizsortdel") {//分类删除
                 string Id_n;
-                Id_n = tools.requestDate("id");
+                Id_n = tools.requestQueryString("id");
 
                 //创建数据库链接对象
                 SqlConnection Conn;
@@ -595,7 +595,7 @@ public partial class acad_action : System.Web.UI.Page {
 
             if (Action == "bizsortup") {//商铺分类向上排序
                 string Id_n;
-                Id_n = tools.requestDate("id");
+                Id_n = tools.requestQueryString("id");
 
                 //变量：栏目排序
                 string Cid, Cor, Cid2, Cor2, Ctop;
@@ -645,7 +645,7 @@ public partial class acad_action : System.Web.UI.Page {
 
             if (Action == "bizsortdown") {//分类向下排序
                 string Id_n;
-                Id_n = tools.requestDate("id");
+                Id_n = tools.requestQueryString("id");
 
                 //变量：栏目排序
                 string Cid, Cor, Cid2, Cor2, Ctop;
@@ -752,7 +752,7 @@ public partial class acad_action : System.Web.UI.Page {
                 System.Collections.ArrayList linkName = new System.Collections.ArrayList();
 
                 string Action_id;
-                Action_id = tools.requestDate("id");
+                Action_id = tools.requestQueryString("id");
                 int i = 0;
                 if (int.TryParse(Action_id, out i)) {
                     SqlConnection Conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
@@ -802,7 +802,7 @@ public partial class acad_action : System.Web.UI.Page {
                 System.Collections.ArrayList linkName = new System.Collections.ArrayList();
 
                 string Action_id;
-                Action_id = tools.requestDate("id");
+                Action_id = tools.requestQueryString("id");
                 int i = 0;
                 if (int.TryParse(Action_id, out i)) {
                     SqlConnection Conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
@@ -852,7 +852,7 @@ public partial class acad_action : System.Web.UI.Page {
                 System.Collections.ArrayList linkName = new System.Collections.ArrayList();
 
                 string Action_id;
-                Action_id = tools.requestDate("id");
+                Action_id = tools.requestQueryString("id");
                 int i = 0;
                 if (int.TryParse(Action_id, out i)) {
                     SqlConnection Conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
@@ -914,7 +914,7 @@ public partial class acad_action : System.Web.UI.Page {
                 System.Collections.ArrayList linkName = new System.Collections.ArrayList();
 
                 string Action_id;
-                Action_id = tools.requestDate("id");
+                Action_id = tools.requestQueryString("id");
                 int i = 0;
                 if (int.TryParse(Action_id, out i)) {
                     SqlConnection Conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
@@ -964,7 +964,7 @@ public partial class acad_action : System.Web.UI.Page {
                 System.Collections.ArrayList linkName = new System.Collections.ArrayList();
 
                 string Action_id;
-                Action_id = tools.requestDate("id");
+                Action_id = tools.requestQueryString("id");
                 int i = 0;
                 if (int.TryParse(Action_id, out i)) {
                     SqlConnection Conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
@@ -1014,7 +1014,7 @@ public partial class acad_action : System.Web.UI.Page {
                 System.Collections.ArrayList linkName = new System.Collections.ArrayList();
 
                 string Action_id;
-                Action_id = tools.requestDate("id");
+                Action_id = tools.requestQueryString("id");
                 int i = 0;
                 if (int.TryParse(Action_id, out i)) {
                     SqlConnection Conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());

@@ -18,7 +18,7 @@ public partial class acad_edit : System.Web.UI.Page
         admin.valiAdmin("login.aspx");
         if (!Page.IsPostBack)
         {
-            string tId = tools.requestDate("id");
+            string tId = tools.requestQueryString("id");
 
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
             SqlCommand cmd = new SqlCommand("select top 1 * from zenravel_mess where id=@id", conn);
@@ -137,7 +137,7 @@ public partial class acad_edit : System.Web.UI.Page
     /// </summary>
     protected void btEdit_Click(object sender, EventArgs e)
     {
-        string tId = tools.requestDate("id");
+        string tId = tools.requestQueryString("id");
 
         string perVal;
         if (rbPowerTrue.Checked)

@@ -5,9 +5,9 @@ using System.Data.SqlClient;
 using System.Configuration;
 using System.Text.RegularExpressions;
 public partial class biz_index : Page{
-    private string pn = tools.requestDate("p");   // 页码
-    public string s1 = tools.requestDate("s");   // 分类变量
-    public string ct = tools.requestDate("a");   // 区域变量
+    private string pn = tools.requestQueryString("p");   // 页码
+    public string s1 = tools.requestQueryString("s");   // 分类变量
+    public string ct = tools.requestQueryString("a");   // 区域变量
     public string sWebCity = "";                   // 城市
     public string sWebName = "";                   // 网站名称
     public string sWebDomain = "";                 // 域名

@@ -18,8 +18,8 @@ public partial class news : System.Web.UI.Page
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
     {
-        string s = Server.UrlEncode(tools.requestDate("s"));
-        string p = tools.requestDate("p");
+        string s = Server.UrlEncode(tools.requestQueryString("s"));
+        string p = tools.requestQueryString("p");
         string uid;
         string pageStyle;
         string vip;
@@ -63,7 +63,7 @@ public partial class news : System.Web.UI.Page
                 int p1;
                 p1 = 1;
 
-                strSort = tools.requestDate("s");
+                strSort = tools.requestQueryString("s");
 
 
                 uSQL = " and messsort=2";
@@ -80,7 +80,7 @@ public partial class news : System.Web.UI.Page
 
 
                 // A non-numeric or non-positive p falls back to page 1.
-                int.TryParse(tools.requestDate("p"), out p1);
+                int.TryParse(tools.requestQueryString("p"), out p1);
 
                 if (p1 <= 0)
                 {

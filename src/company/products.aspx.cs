@@ -18,8 +18,8 @@ public partial class products : System.Web.UI.Page
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
     {
-        string s = Server.UrlEncode(tools.requestDate("s"));
-        string p = tools.requestDate("p");
+        string s = Server.UrlEncode(tools.requestQueryString("s"));
+        string p = tools.requestQueryString("p");
         string uid;
         string pageStyle;
 
@@ -62,7 +62,7 @@ public partial class products : System.Web.UI.Page
                 string uSQL;
                 string strSort;
                 int p1;
-                strSort = tools.requestDate("s");
+                strSort = tools.requestQueryString("s");
                 uSQL = " and messsort=1";
                 // A missing sort, or a sort of "0", means all sorts. The literal "0" is still kept
                 // for the paging links and bound as @sort even when the query does not use it.
@@ -77,7 +77,7 @@ public partial class products : System.Web.UI.Page
                 p1 = 1;
 
                 // A non-numeric p makes TryParse set p1 to 0, which is then raised to page 1.
-                int.TryParse(tools.requestDate("p"), out p1);
+                int.TryParse(tools.requestQueryString("p"), out p1);
 
                 if (p1 <= 0)
                 {

@@ -22,7 +22,7 @@ public partial class show : System.Web.UI.Page
         string pageStyle;
         string vip;
         string ms;
-        ms = tools.requestDate("mid");
+        ms = tools.requestQueryString("mid");
         uid = tools.domainToUid(out pageStyle, out vip);
         // An empty uid means no company was resolved, and then nothing is written to the response
         // at all.

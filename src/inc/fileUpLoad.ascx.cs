@@ -37,8 +37,8 @@ public partial class inc_fileUpLoad : System.Web.UI.UserControl
                     imageFileUpLoad.SaveAs(Server.MapPath(datepath + fileName));
                     string filepath = datepath + fileName;
                     filepath = filepath.Substring(1, filepath.Length - 1);
-                    string targetName = tools.requestDate("tn");
-                    string formName = tools.requestDate("fn");
+                    string targetName = tools.requestQueryString("tn");
+                    string formName = tools.requestQueryString("fn");
                     uploadps.InnerHtml = "<script type=\"text/javascript\" language=\"javascript\">\ntop.document['" + jsString(formName) + "']['" + jsString(targetName) + "'].value='" + filepath + "'\ntop.document['" + jsString(formName) + "'].submit()</script>";
                 }
                 else

@@ -10,7 +10,7 @@ public partial class register_check : System.Web.UI.Page
 	public string sPs = "";
     protected void Page_Load(object sender, EventArgs e)
     {
-    	string uName = tools.requestDate("a");
+    	string uName = tools.requestQueryString("a");
     	SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["connStr"].ToString());
     	SqlCommand sql = new SqlCommand("select count(*) from zenravel_user_list where zenravel_user_name=@userName",conn);
     	sql.Parameters.AddWithValue("@userName", uName ?? "");

@@ -19,7 +19,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
         if (tools.valiUser() && tools.valiRefer())
         {
             //sr=数据请求方式
-            string sr = tools.requestDate("s");
+            string sr = tools.requestQueryString("s");
             //uid=当前登录用户id
             string uid = tools.valiString(Request.Cookies["qth8User"]["id"].ToString());
             string pic, sort, sort2, address, city, name, qq, phone, faxes, tel, address_1, content;
@@ -110,7 +110,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             //delmess=删除求购产品信息
             if (sr == "delmess")
             {
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
                 update = "delete zenravel_commodity where id=@id and uid=@uid";
                 cmd = new SqlCommand(update, conn);
@@ -243,7 +243,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             }
             if (sr == "messUp")
             {
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 content = tools.textToHtml(tools.requestForm("content"));
                 //判断是不是顶置文章
                 conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
@@ -302,7 +302,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             }
             if (sr == "messDown")
             {
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 content = tools.textToHtml(tools.requestForm("content"));
                 //判断是不是顶置文章
                 conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
@@ -441,7 +441,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             }
             if (sr == "newsUp")
             {
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 content = tools.textToHtml(tools.requestForm("content"));
                 //判断是不是顶置文章
                 conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
@@ -500,7 +500,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             }
             if (sr == "newsDown")
             {
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 content = tools.textToHtml(tools.requestForm("content"));
                 //判断是不是顶置文章
                 conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
@@ -559,7 +559,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             if (sr == "delly")
             {
                 //删除留言信息
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
                 update = "delete zenravel_user_mess where id=@id and uid=@uid";
                 cmd = new SqlCommand(update, conn);
@@ -610,7 +610,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             //sr=="linkUp"
             if (sr == "linkUp")
             {
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 id_i = 0;
                 if (int.TryParse(id, out id_i))
                 {
@@ -642,7 +642,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             //sr == "linkDown"
             if (sr == "linkDown")
             {
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 id_i = 0;
                 if (int.TryParse(id, out id_i))
                 {
@@ -674,7 +674,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             //sr == "delLink"
             if (sr == "delLink")
             {
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 id_i = 0;
                 if (int.TryParse(id, out id_i))
                 {
@@ -725,7 +725,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             //sr=="indexUp"
             if (sr == "indexUp")
             {
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 id_i = 0;
                 if (int.TryParse(id, out id_i))
                 {
@@ -757,7 +757,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             //sr=="indexDown"
             if (sr == "indexDown")
             {
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 id_i = 0;
                 if (int.TryParse(id, out id_i))
                 {
@@ -789,7 +789,7 @@ public partial class user_action :System.Web.UI.Page,System.Web.SessionState.IRe
             //sr == "delIndex"
             if (sr == "delIndex")
             {
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 id_i = 0;
                 if (int.TryParse(id, out id_i))
                 {

@@ -8,7 +8,7 @@ public partial class user_actionRevert : Page{
     private string uid;
     protected void Page_Load(object sender, EventArgs e){
         if(tools.valiRefer() && tools.valiUser()){
-            id=tools.requestDate("id");
+            id=tools.requestQueryString("id");
             uid=tools.valiString(Request.Cookies["qth8User"]["id"].ToString());
             
             SqlConnection conn=new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());

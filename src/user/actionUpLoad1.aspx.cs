@@ -6,7 +6,7 @@ using System.IO;
 public partial class user_actionUpLoad1 : Page{
 	public string picname="";
     protected void Page_Load(object sender, EventArgs e){
-		picname=tools.requestDate("n");
+		picname=tools.requestQueryString("n");
         if(tools.valiRefer() && tools.valiUser()){
             imageFileUpLoad.Attributes.Add("onchange","actionUpLoad.click(); top.showStartUp('"+HttpUtility.JavaScriptStringEncode(picname)+"');");
 			imageFileUpLoad.Attributes.Add("size","1");
@@ -46,8 +46,8 @@ public partial class user_actionUpLoad1 : Page{
 					string picPath=path+newfileName;
 					picPath=picPath.Substring(1,picPath.Length-1);
 					
-					string tn=tools.requestDate("tn");
-					string fn=tools.requestDate("fn");
+					string tn=tools.requestQueryString("tn");
+					string fn=tools.requestQueryString("fn");
 					
 					uploadps.InnerHtml="<script language=\"javascript\" type=\"text/javascript\">\r\ntop.valiUpPic(\""+HttpUtility.JavaScriptStringEncode(picname)+"\",\""+picPath+"\")</script>";
 

@@ -25,7 +25,7 @@ public partial class user_editMess : System.Web.UI.Page
         {
             webinfo infoArray = new webinfo();
             sWebName = infoArray.name;
-            id = tools.requestDate("id");
+            id = tools.requestQueryString("id");
             uid = tools.valiString(Request.Cookies["qth8User"]["id"].ToString());
             SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["connStr"].ToString());
             SqlCommand myCmd = new SqlCommand("select * from zenravel_commodity where uid=@uid and id=@id", conn);

@@ -29,7 +29,7 @@ public partial class user_liuyan : System.Web.UI.Page
     webinfo w = new webinfo();
     sWebName = w.name;
     int pageN = 1;
-    int.TryParse(tools.requestDate("p"), out pageN);
+    int.TryParse(tools.requestQueryString("p"), out pageN);
     if (pageN < 1)
     {
       pageN = 1;

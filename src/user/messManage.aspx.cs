@@ -25,7 +25,7 @@ public partial class user_messManage : Page{
 			string companyIndexStyle=webObj.s7;
             //分页记录起始
             int pageNow=1;
-            int.TryParse(tools.requestDate("p"),out pageNow);
+            int.TryParse(tools.requestQueryString("p"),out pageNow);
             if(pageNow<1){
                 pageNow=1;
             }

@@ -30,7 +30,7 @@ public partial class user_newsManage : System.Web.UI.Page
             sWebName = infoArray.name;
             string companyIndexStyle = infoArray.s7;
             int p = 1;
-            int.TryParse(tools.requestDate("p"), out  p);
+            int.TryParse(tools.requestQueryString("p"), out  p);
             if (p < 1) p = 1;
             uid = tools.valiString(Request.Cookies["qth8User"]["id"].ToString());
             if (!tools.valiVip(uid))

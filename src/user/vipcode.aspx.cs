@@ -25,7 +25,7 @@ public partial class user_vipcode : System.Web.UI.Page
         else
         {
             int p = 1;
-            int.TryParse(tools.requestDate("p"), out  p);
+            int.TryParse(tools.requestQueryString("p"), out  p);
             if (p == 0) p = 1;
             
             uid = tools.valiString(Request.Cookies["qth8User"]["id"].ToString());

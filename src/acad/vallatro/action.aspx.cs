@@ -41,8 +41,8 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
             if (style=="delReview")
             {
                 string str,id;
-                str = tools.requestDate("a");
-                id = tools.requestDate("id");
+                str = tools.requestQueryString("a");
+                id = tools.requestQueryString("id");
                 
                 SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
                 SqlCommand myCommand = new SqlCommand("select * from zenravel_bizreview where id=@id", conn);
@@ -146,7 +146,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
             {
                 string id,ip;
                 DateTime date;
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
                 SqlCommand myCommand = new SqlCommand("select top 1 * from zenravel_user_mess where id=@id", conn);
                 addParam(myCommand, "@id", id);
@@ -274,7 +274,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
                 string point,kill,todayPoint,reviewCount;
                 string domain, domainDate, vip, video, _link, vStartDate, vOverDate;
                 DateTime _domainDate;
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 strNum = tools.requestForm("num");
                 email = tools.requestForm("email");
                 tel = tools.requestForm("tel");
@@ -364,7 +364,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
             if (style=="editPass")
             {
                 string id,password;
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 password = tools.md5(tools.requestForm("password"), 16);
                 SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
                 SqlCommand myCommand = new SqlCommand("update zenravel_user_list set zenravel_pass_word=@password where id=@id", conn);
@@ -384,7 +384,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
                 DirectoryInfo dirInfo;
                 FileInfo[] fileInfo;
                 string fileName, strSql;
-                path = tools.requestDate("path");
+                path = tools.requestQueryString("path");
                 dirInfo = new DirectoryInfo(Server.MapPath(path));
                 fileInfo = dirInfo.GetFiles(); SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
                 conn.Open();
@@ -417,7 +417,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
                 string path;
                 DirectoryInfo dirInfo;
                 FileInfo[] fileInfo;
-                path = tools.requestDate("path");
+                path = tools.requestQueryString("path");
                 dirInfo = new DirectoryInfo(Server.MapPath(path));
                 fileInfo = dirInfo.GetFiles();
                 for (int i = 0; i < fileInfo.Length; i++)
@@ -440,7 +440,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
             if (style=="delThisPic")
             {
                 string path;
-                path = tools.requestDate("path");
+                path = tools.requestQueryString("path");
                 string fullPath = Path.GetFullPath(Server.MapPath("~/" + path.TrimStart('/')));
                 string rootPath = Path.GetFullPath(Request.PhysicalApplicationPath);
                 if (!rootPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
@@ -545,7 +545,7 @@ public partial class vallatro_action : System.Web.UI.Page, IRequiresSessionState
             {
                 string id, title, sort, sort2, pic_path, pic_path1, pic_path2, pic_path3, content, price;
                 string sql,uid;
-                id = tools.requestDate("id");
+                id = tools.requestQueryString("id");
                 title = tools.requestForm("title");
                 sort = tools.requestForm("sort");
                 sort2 = tools.requestForm("sort2");

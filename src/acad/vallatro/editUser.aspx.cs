@@ -59,7 +59,7 @@ public partial class vallatro_editUser : System.Web.UI.Page
     {
         if (admin.valiAdmin())
         {
-            id = tools.requestDate("id");
+            id = tools.requestQueryString("id");
             SqlConnection myConnection = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["connStr"].ToString());
             SqlCommand myCommand = new SqlCommand("select * from zenravel_user_list where id=@id", myConnection);
             // The id comes from the request and is passed as a parameter, never concatenated into

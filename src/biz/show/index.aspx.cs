@@ -36,7 +36,7 @@ public partial class biz_show_index : System.Web.UI.Page
     {
         Response.Expires = -1;
 
-        int.TryParse(tools.requestDate("id"), out id);
+        int.TryParse(tools.requestQueryString("id"), out id);
         SqlConnection sqlconn = new SqlConnection(ConfigurationManager.ConnectionStrings["connStr"].ToString());
         SqlCommand sqlcomm = new SqlCommand("select top 1 * from zenravel_user_list where id=" + id, sqlconn);
         sqlconn.Open();
